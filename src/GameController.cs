@@ -876,7 +876,7 @@ public class GameController : MonoBehaviour {
 
 		for (int i = 0; i < findWord.Value.Count; i++) {
 			LetterChipObject LetterChipObjekt = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
-			if (LetterChipObjekt.ChipStatus == E_ChipStatus.Find)
+			if (LetterChipObjekt != null && LetterChipObjekt.ChipStatus == E_ChipStatus.Normal)
 				LetterChipObjekt.ChipStatus = E_ChipStatus.Normal;
 		}
 
@@ -1511,7 +1511,7 @@ public class GameController : MonoBehaviour {
 		}
 
 		if (DailyQuestManager.CurrDailyQuest != null) {
-			if (DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.CollectWord || DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.CollectWordsBig)
+			if (DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.CollectWords || DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.CollectWordsBig)
 				DailyQuestManager.CurrDailyQuest.Value++;
 		}
 

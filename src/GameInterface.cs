@@ -136,7 +136,7 @@ public class GameInterface : InterfaceController
 
         // A booster becomes available once the level index reaches its unlock level in Config; the
         // loop runs from Switcher up to but not including Max.
-        for (int i = (int)E_BoostType.Switcher; i < (int)E_BoostType.Max; i++)
+        for (int i = (int)E_BoostType.Swap; i < (int)E_BoostType.Count; i++)
         {
             if (Config.AVAILABLE_WITH_LEVEL_BOOSTERS[i] <= level.index)
             {
@@ -160,7 +160,7 @@ public class GameInterface : InterfaceController
 
         // The boost-ad offer is scheduled only if that booster is unlocked, the player has no Find
         // boosts left and has never paid.
-        if (Config.AVAILABLE_WITH_LEVEL_BOOSTERS[(int)E_BoostType.BoostAds] <= level.index && Player.BoostFind <= 0 && !Player.IsPayer)
+        if (Config.AVAILABLE_WITH_LEVEL_BOOSTERS[4] <= level.index && Player.BoostFind <= 0 && !Player.IsPayer)
         {
             waitShowBoostAdsCoroutine = StartCoroutine(WaitShowBoostAds());
         }

@@ -27,11 +27,11 @@ public class ManWindow : Window {
   private bool isCloseButtonAccess;
   private Coroutine waitCoroutine;
 
-  public void Show(string message, E_Emotion emotion, AudioClip voice, float wait = 3f) {
+  public void Show(string message, E_Emotion emotion, AudioClip audioClip, float duration = 3f) {
     base.Show();
 
-    this.voice = voice;
-    this.wait = wait;
+    this.voice = audioClip;
+    this.wait = duration;
 
     for (int i = 0; i < manGameObjects.Length; i++) {
       manGameObjects[i].SetActive(false);

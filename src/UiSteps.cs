@@ -27,7 +27,7 @@ public class UiSteps : MonoBehaviour
 	{
 		// Only a steps-limited rule shows a number; every other rule type shows the infinity icon
 		// and leaves Steps unchanged.
-		if (levelRule.RuleType == E_LevelRuleType.StepsLimited)
+		if (levelRule.RuleType == E_LevelRuleType.Steps)
 		{
 			var rule = levelRule as StepsRule;
 			Steps = rule.stepsLimit;

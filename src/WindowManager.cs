@@ -95,7 +95,7 @@ public class WindowManager : MonoBehaviour
   /// </summary>
   public void RemoveAll()
   {
-    for(int i = 0; i < windowList.Count; i++)
+    for(int i = windowList.Count - 1; i >= 0; i--)
     {
       if(windowList[i].gameObject != null)
       {

@@ -1,0 +1,88 @@
+// Stand-in for the Appodeal SDK's Android bridge: every ad is loaded; show plays it at once and calls the registered listener.
+using AppodealAds.Unity.Api;
+using AppodealAds.Unity.Common;
+using UnityEngine;
+
+namespace AppodealAds.Unity.Android
+{
+	public class AndroidAppodealClient : IAppodealAdsClient
+	{
+		private IInterstitialAdListener interstitialListener;
+		private INonSkippableVideoAdListener videoListener;
+
+		public void initialize(string appKey, int adTypes)
+		{
+			Debug.Log("Appodeal initialize: types " + adTypes);
+		}
+
+		public bool isLoaded(int adTypes)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// A video (rewarded or non-skippable) calls the registered video listener: shown, finished, closed(true).
+		/// An interstitial calls the registered interstitial listener: shown, closed. Banners are only logged.
+		/// </summary>
+		public bool show(int adTypes)
+		{
+			Debug.Log("Appodeal show: " + TypeName(adTypes));
+
+			if ((adTypes & (Appodeal.REWARDED_VIDEO | Appodeal.NON_SKIPPABLE_VIDEO)) != 0)
+			{
+				if (videoListener != null)
+				{
+					videoListener.onNonSkippableVideoShown();
+					videoListener.onNonSkippableVideoFinished();
+					videoListener.onNonSkippableVideoClosed(true);
+				}
+			}
+			else if ((adTypes & Appodeal.INTERSTITIAL) != 0)
+			{
+				if (interstitialListener != null)
+				{
+					interstitialListener.onInterstitialShown();
+					interstitialListener.onInterstitialClosed();
+				}
+			}
+			return true;
+		}
+
+		public void hide(int adTypes)
+		{
+			Debug.Log("Appodeal hide: " + TypeName(adTypes));
+		}
+
+		public void setLogLevel(Appodeal.LogLevel logLevel)
+		{
+		}
+
+		public void disableNetwork(string network)
+		{
+		}
+
+		public void setInterstitialCallbacks(IInterstitialAdListener listener)
+		{
+			interstitialListener = listener;
+		}
+
+		public void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener)
+		{
+			videoListener = listener;
+		}
+
+		private static string TypeName(int adTypes)
+		{
+			switch (adTypes)
+			{
+				case Appodeal.INTERSTITIAL: return "INTERSTITIAL";
+				case Appodeal.BANNER: return "BANNER";
+				case Appodeal.BANNER_BOTTOM: return "BANNER_BOTTOM";
+				case Appodeal.BANNER_TOP: return "BANNER_TOP";
+				case Appodeal.REWARDED_VIDEO: return "REWARDED_VIDEO";
+				case Appodeal.NON_SKIPPABLE_VIDEO: return "NON_SKIPPABLE_VIDEO";
+				default: return adTypes.ToString();
+			}
+		}
+	}
+}

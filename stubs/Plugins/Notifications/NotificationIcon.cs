@@ -1,0 +1,13 @@
+// Stand-in for the Simple Android Notifications plugin's small-icon choice (type of NotificationParams.SmallIcon).
+namespace Assets.SimpleAndroidNotifications
+{
+	public enum NotificationIcon
+	{
+		Bell,
+		Clock,
+		Event,
+		Heart,
+		Message,
+		Star
+	}
+}

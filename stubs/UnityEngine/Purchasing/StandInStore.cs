@@ -1,0 +1,66 @@
+// Stand-in for the store behind Unity IAP: every purchase answers unpaid unless a test has asked for one paid answer.
+using System;
+using System.Linq;
+using System.Threading;
+
+namespace UnityEngine.Purchasing
+{
+    internal sealed class StandInStore : IStoreController, IExtensionProvider
+    {
+        // Every product shows this price text; there is no store to ask for real prices.
+        private const string PriceString = "0.99 USD";
+
+        private static int s_AnswerNextPaid;
+
+        private readonly IStoreListener m_Listener;
+
+        private StandInStore(IStoreListener listener, ProductCollection products)
+        {
+            m_Listener = listener;
+            this.products = products;
+        }
+
+        public ProductCollection products { get; }
+
+        internal static void AnswerNextPurchasePaid()
+        {
+            Interlocked.Exchange(ref s_AnswerNextPaid, 1);
+        }
+
+        internal static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            if (builder.Products.Count == 0)
+            {
+                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                return;
+            }
+
+            Product[] all = builder.Products
+                .Select(p => new Product(new ProductDefinition(p.Key), new ProductMetadata(PriceString)))
+                .ToArray();
+            var store = new StandInStore(listener, new ProductCollection(all));
+            listener.OnInitialized(store, store);
+        }
+
+        // Answers at once, inside this call.
+        public void InitiatePurchase(Product product)
+        {
+            if (product == null)
+            {
+                Debug.LogWarning("Trying to purchase null Product");
+                return;
+            }
+
+            if (Interlocked.Exchange(ref s_AnswerNextPaid, 0) == 1)
+            {
+                string transactionId = Guid.NewGuid().ToString("N");
+                product.transactionID = transactionId;
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + transactionId + "\",\"Payload\":\"\"}";
+                m_Listener.ProcessPurchase(new PurchaseEventArgs(product));
+                return;
+            }
+
+            m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+        }
+    }
+}
