@@ -71,7 +71,10 @@ namespace UnityEngine
 
         internal static void RecordUrl(string url) => openedUrls.Add(url);
 
-        internal static void RecordError(string message) => errors.Add(message);
+        internal static void RecordError(string message)
+        {
+            lock (errors) errors.Add(message);
+        }
 
         internal static void RecordAudio(string clipName) => playedAudio.Add(clipName);
 
@@ -83,7 +86,7 @@ namespace UnityEngine
             SceneManagerState.Reset();
             prefabs.Clear();
             openedUrls.Clear();
-            errors.Clear();
+            lock (errors) errors.Clear();
             playedAudio.Clear();
             Input.Reset();
             Debug.ResetLogger();

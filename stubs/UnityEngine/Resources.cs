@@ -88,14 +88,15 @@ namespace UnityEngine
 
         /// <summary>
         /// Loads from $GAME_ASSETS/Resources: a TextAsset from path.txt/.bytes/.json; a ScriptableObject from path.json
-        /// (its fields); a clip/sprite/texture placeholder when some file path.* exists; a GameObject (or a Component of
-        /// it) from the host's prefab registry, else a component from path.json holding its fields. Null when missing.
-        /// The same asset is returned on later loads.
+        /// (its fields); a clip/sprite/texture placeholder when some file path.* exists (the same asset on later loads);
+        /// a GameObject, or a Component of it, from the host's prefab registry. Null when missing.
         /// </summary>
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
+                return AssetFactory.FromPrefab(EngineHost.FindPrefab(path), systemTypeInstance);
             string key = systemTypeInstance.FullName + "|" + path.ToLowerInvariant();
             if (cache.TryGetValue(key, out Object cached) && Object.IsAlive(cached)) return cached;
             Object asset = LoadUncached(path, systemTypeInstance);
@@ -106,17 +107,6 @@ namespace UnityEngine
         private static Object LoadUncached(string path, Type type)
         {
             string assetName = Path.GetFileName(path);
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-            {
-                Object fromPrefab = AssetFactory.FromPrefab(EngineHost.FindPrefab(path), type);
-                if (fromPrefab != null || type == typeof(GameObject)) return fromPrefab;
-                string json = FindFile(path, ".json");
-                if (json == null || type.IsAbstract) return null;
-                GameObject template = EngineHost.CreatePrefab(assetName);
-                Component c = template.AddComponent(type);
-                JsonFields.Fill(c, File.ReadAllText(json));
-                return c;
-            }
             if (typeof(TextAsset).IsAssignableFrom(type))
             {
                 foreach (string ext in AssetFactory.TextExtensions)

@@ -9,19 +9,17 @@ namespace UnityEngine
     {
         internal string name;
         internal string path;
-        internal int buildIndex;
         internal bool isLoaded = true;
     }
 
     internal static class SceneManagerState
     {
         internal static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        internal static readonly List<string> buildOrder = new List<string>();
         internal static readonly List<SceneData> loaded = new List<SceneData>();
         internal static SceneData active;
         internal static SceneData dontDestroy;
 
-        internal static SceneData DontDestroyScene => dontDestroy ?? (dontDestroy = new SceneData { name = "DontDestroyOnLoad", path = "", buildIndex = -1 });
+        internal static SceneData DontDestroyScene => dontDestroy ?? (dontDestroy = new SceneData { name = "DontDestroyOnLoad", path = "" });
 
         /// <summary>The scene new objects go to; before any load an untitled start-up scene.</summary>
         internal static SceneData ActiveSceneData
@@ -30,7 +28,7 @@ namespace UnityEngine
             {
                 if (active == null)
                 {
-                    active = new SceneData { name = "", path = "", buildIndex = -1 };
+                    active = new SceneData { name = "", path = "" };
                     loaded.Add(active);
                 }
                 return active;
@@ -39,7 +37,6 @@ namespace UnityEngine
 
         internal static void Register(string name, Action builder)
         {
-            if (!builders.ContainsKey(name)) buildOrder.Add(name);
             builders[name] = builder;
         }
 
@@ -63,7 +60,7 @@ namespace UnityEngine
         internal static void Load(string name, SceneManagement.LoadSceneMode mode)
         {
             Action builder = builders[name];
-            var scene = new SceneData { name = name, path = "Assets/Scenes/" + name + ".unity", buildIndex = buildOrder.IndexOf(name) };
+            var scene = new SceneData { name = name, path = "Assets/Scenes/" + name + ".unity" };
             SceneData[] old = loaded.ToArray();
             loaded.Add(scene);
             SceneData previous = active;
@@ -92,7 +89,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             builders.Clear();
-            buildOrder.Clear();
             loaded.Clear();
             active = null;
             dontDestroy = null;
@@ -108,7 +104,7 @@ namespace UnityEngine.SceneManagement
         Additive = 1,
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         private readonly SceneData m_Data;
 
@@ -116,19 +112,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => m_Data?.name;
         public string path => m_Data?.path;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
-
-        public bool IsValid() => m_Data != null;
-
         public GameObject[] GetRootGameObjects() => m_Data == null ? new GameObject[0] : SceneManagerState.Roots(m_Data).ToArray();
-
-        public static bool operator ==(Scene a, Scene b) => ReferenceEquals(a.m_Data, b.m_Data);
-        public static bool operator !=(Scene a, Scene b) => !ReferenceEquals(a.m_Data, b.m_Data);
-
-        public bool Equals(Scene other) => ReferenceEquals(m_Data, other.m_Data);
-        public override bool Equals(object obj) => obj is Scene s && Equals(s);
-        public override int GetHashCode() => m_Data == null ? 0 : m_Data.GetHashCode();
     }
 
     public static class SceneManager
@@ -153,9 +137,10 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
+        /// <summary>Unloads the loaded scene with that name or path at the start of the next frame.</summary>
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
-            SceneData data = SceneManagerState.loaded.Find(s => s.name == sceneName);
+            SceneData data = SceneManagerState.loaded.Find(s => s.name == sceneName || s.path == sceneName);
             if (data == null) return null;
             var op = new AsyncOperation();
             Engine.AtFrame(Engine.NextFrame, () =>
@@ -170,16 +155,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int index) => new Scene(SceneManagerState.loaded[index]);
 
-        public static Scene GetSceneByName(string name) => new Scene(SceneManagerState.loaded.Find(s => s.name == name));
-
         public static Scene GetActiveScene() => new Scene(SceneManagerState.ActiveSceneData);
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData data = SceneManagerState.loaded.Find(s => new Scene(s) == scene);
-            if (data == null) return false;
-            SceneManagerState.active = data;
-            return true;
-        }
     }
 }
