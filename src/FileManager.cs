@@ -4,8 +4,9 @@ using Newtonsoft.Json.Serialization;
 
 /// <summary>
 /// Files of the game: levels, save and undo. Objects are written as JSON: the fields (public and
-/// private) of [Serializable] classes, with the type name where a subclass sits in a base-typed
-/// field, so ChipBase, LevelRule and LevelTask subclasses read back as themselves.
+/// private) of [Serializable] classes, leaving out those at their type's default, with the type
+/// name where a subclass sits in a base-typed field, so ChipBase, LevelRule and LevelTask
+/// subclasses read back as themselves.
 /// </summary>
 public static class FileManager
 {
@@ -13,7 +14,7 @@ public static class FileManager
     {
         ContractResolver = new DefaultContractResolver { IgnoreSerializableAttribute = false },
         TypeNameHandling = TypeNameHandling.Auto,
-        Formatting = Formatting.Indented
+        DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate
     };
 
     public static bool Exists(string path)
