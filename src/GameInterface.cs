@@ -135,7 +135,7 @@ public class GameInterface : InterfaceController
         HideCollectWord();
 
         // A booster becomes available once the level index reaches its unlock level in Config; the
-        // loop runs from Switcher up to but not including Max.
+        // loop runs from Swap up to but not including Count.
         for (int i = (int)E_BoostType.Swap; i < (int)E_BoostType.Count; i++)
         {
             if (Config.AVAILABLE_WITH_LEVEL_BOOSTERS[i] <= level.index)

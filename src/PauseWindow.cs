@@ -48,7 +48,7 @@ public class PauseWindow : Window {
   public void SetHintButton(bool isActive, bool isOpen) {
     hintButton.gameObject.SetActive(isActive);
     // Assumes the hint button has a Text child.
-    hintButton.GetComponentInChildren<Text>().text = (isOpen ? Localization.Instance.Get("B_HINT") : Localization.Instance.Get("B_BUY_HINT"));
+    hintButton.GetComponentInChildren<Text>(true).text = (isOpen ? Localization.Instance.Get("B_HINT") : Localization.Instance.Get("B_BUY_HINT"));
   }
 
   public void OnClickResumeButton() {
