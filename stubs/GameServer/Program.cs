@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Web;
 
 public static class Program
@@ -17,9 +18,15 @@ public static class Program
 	public static void Main()
 	{
 		string portSetting = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-		int port = string.IsNullOrEmpty(portSetting) ? 8765 : int.Parse(portSetting);
 		string dataSetting = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
-		string dataFolder = Path.GetFullPath(string.IsNullOrEmpty(dataSetting) ? "server-data" : dataSetting);
+		Start(string.IsNullOrEmpty(portSetting) ? 8765 : int.Parse(portSetting), string.IsNullOrEmpty(dataSetting) ? "server-data" : dataSetting);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>Serves on 127.0.0.1:port from a background thread; the state is kept in dataFolder.</summary>
+	public static void Start(int port, string dataFolder)
+	{
+		dataFolder = Path.GetFullPath(dataFolder);
 		assetsFolder = FindAssets();
 		api = new Api(dataFolder, Path.Combine(AppContext.BaseDirectory, "codes.txt"));
 
@@ -30,23 +37,28 @@ public static class Program
 			+ (assetsFolder ?? "(none found)") + ", " + api.CodeCount + " promo codes");
 
 		// One request at a time: the state needs no locks.
-		while (true)
+		Thread thread = new Thread(() =>
 		{
-			HttpListenerContext context = listener.GetContext();
-			try
+			while (true)
 			{
-				Serve(context);
+				HttpListenerContext context = listener.GetContext();
+				try
+				{
+					Serve(context);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine(context.Request.HttpMethod + " " + context.Request.RawUrl + " -> failed: " + e.Message);
+					try { context.Response.StatusCode = 500; } catch (InvalidOperationException) { }
+				}
+				finally
+				{
+					context.Response.Close();
+				}
 			}
-			catch (Exception e)
-			{
-				Console.WriteLine(context.Request.HttpMethod + " " + context.Request.RawUrl + " -> failed: " + e.Message);
-				try { context.Response.StatusCode = 500; } catch (InvalidOperationException) { }
-			}
-			finally
-			{
-				context.Response.Close();
-			}
-		}
+		});
+		thread.IsBackground = true;
+		thread.Start();
 	}
 
 	/// <summary>GAME_ASSETS, else the first "Assets" child walking up from the current folder, then from the exe's folder.</summary>
