@@ -86,6 +86,11 @@ namespace Host
 			["MapController.uiFogWar"] = "mapScrollRect.content",
 		};
 
+		/// <summary>Components on a child of a class's object that no field of it names ("Class" -> component classes).</summary>
+		static readonly Dictionary<string, string[]> Parts = new Dictionary<string, string[]> {
+			["SettingsWindow"] = new[] { "UiSettings" },
+		};
+
 		/// <summary>Argument ranges of OnClick methods taking one int (one button per value).</summary>
 		static readonly Dictionary<string, int[]> IndexedButtons = new Dictionary<string, int[]> {
 			["OnClickBoostButton"] = new[] { 0, 1, 2, 3 },
@@ -168,6 +173,9 @@ namespace Host
 				if (TryTable(Parents, c, f, out var parentPath) && Resolve(c, parentPath) is UnityEngine.Object parent)
 					foreach (var o in f.GetValue(c) is Array a ? a.Cast<Component>() : new[] { f.GetValue(c) as Component })
 						o?.transform.SetParent(parent is GameObject g ? g.transform : ((Component)parent).transform, false);
+			if (Parts.TryGetValue(c.GetType().Name, out var parts))
+				foreach (var part in parts)
+					AddFilled(NewChild(c.transform, part).gameObject, Scenes.GameType(part), depth + 1);
 			MakeButtons(c);
 			WireValueChanged(c);
 		}
