@@ -387,6 +387,11 @@ namespace Host
 			string hud = string.Concat(hudRoots.Select(r => Texts(r.transform, bar)));
 			if (hud.Length > 0)
 				s.Append("texts:").Append(hud).Append('\n');
+			var notes = Assets.SimpleAndroidNotifications.NotificationManager.Scheduled;
+			if (notes.Count > 0)
+				s.Append("notifications:").Append(string.Concat(notes.Select(n => " '" + n.Message + "' in " + n.Delay))).Append('\n');
+			if (EngineHost.OpenedUrls.Count > 0)
+				s.Append("opened urls: ").Append(string.Join(" ", EngineHost.OpenedUrls)).Append('\n');
 			s.Append("buttons: ").Append(ButtonList()).Append('\n');
 			return s.ToString();
 		}

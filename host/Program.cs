@@ -14,6 +14,8 @@ namespace Host
 				Console.Write(host.Run(line));
 				Console.Out.Flush();
 			}
+			// As Unity's player does on quit.
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}
