@@ -175,13 +175,15 @@ namespace Host
 				Frames((int)(seconds * FramesPerSecond));
 				Settle(0f);
 				return "";
+			case "scroll":
+				return Scroll(args);
 			case "pause":
 			case "resume":
 				EngineHost.SetApplicationPause(verb == "pause");
 				Settle(SettleSeconds);
 				return "";
 			default:
-				return "commands: look | tap NAME [INDEX] | swipe c,r c,r ... | touch c,r | type NAME TEXT | wait SECONDS | pause | resume | quit\n";
+				return "commands: look | tap NAME [INDEX] | swipe c,r c,r ... | touch c,r | type NAME TEXT | scroll top|bottom | wait SECONDS | pause | resume | quit\n";
 			}
 		}
 
@@ -205,6 +207,17 @@ namespace Host
 			}
 			var button = hit[0];
 			button.onClick.Invoke();
+			Settle(SettleSeconds);
+			return "";
+		}
+
+		/// <summary>Drags a scroll view (the map) to its top or bottom end.</summary>
+		string Scroll(string[] args)
+		{
+			var scroll = AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ScrollRect>()).FirstOrDefault(r => r != null);
+			if (scroll == null || args.Length != 1 || args[0] != "top" && args[0] != "bottom")
+				return scroll == null ? "no scroll view in this scene\n" : "usage: scroll top|bottom\n";
+			scroll.verticalNormalizedPosition = args[0] == "top" ? 1f : 0f;
 			Settle(SettleSeconds);
 			return "";
 		}
@@ -375,7 +388,7 @@ namespace Host
 			var bar = FindComponent<UiTopBar>();
 			if (bar != null && bar.gameObject.activeInHierarchy) {
 				s.Append("topbar: ").Append(TopBarShown(bar) ? "shown" : "hidden").Append(" coins ").Append(Player.Coins).Append(" energy ")
-					.Append(Player.IsEnergyInfinity ? "infinite" : Player.Energy.ToString()).Append('\n');
+					.Append(Player.IsEnergyInfinity ? "infinite" : Player.Energy.ToString()).Append(Texts(bar.GetComponentInChildren<UiEnergy>().transform, null)).Append('\n');
 			}
 			var game = FindComponent<GameController>();
 			if (game != null)
@@ -383,6 +396,10 @@ namespace Host
 			var nodes = AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<MapLevel>()).Where(m => m != null && m.level != null).ToList();
 			if (nodes.Count > 0)
 				s.Append("map levels (# locked, * stars):").Append(string.Concat(nodes.Select(m => " " + m.level.index + (m.level.IsOpen ? new string('*', m.level.Stars) : "#")))).Append('\n');
+			var fog = nodes.Count > 0 ? FindComponent<UiFogWar>() : null;
+			if (fog != null && fog.gameObject.activeInHierarchy)
+				s.Append("map fog:").Append(string.Concat(fog.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.EndsWith("GameObject")).Select(t => t.name.Replace("GameObject", ""))
+					.Select(b => " " + b + "=" + fog.transform.Cast<Transform>().FirstOrDefault(t => t.name == b + "Image")?.GetComponent<Image>()?.sprite?.name))).Append('\n');
 			var hudRoots = AllObjects().Where(g => g.transform.parent == null && g.GetComponent<WindowManager>() == null).ToList();
 			string hud = string.Concat(hudRoots.Select(r => Texts(r.transform, bar)));
 			if (hud.Length > 0)

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Map screen UI controller: opens the level window from a level node and starts the level, and
-/// opens the spinner, shop, daily quest, starter pack, rate and level-gift windows.
+/// opens the spinner, daily quest, starter pack, rate and level-gift windows.
 /// </summary>
 public class MapInterface : MonoBehaviour
 {
@@ -199,29 +199,9 @@ public class MapInterface : MonoBehaviour
         WindowManager.Instance.GetTopBar().Show();
     }
 
-    public void OnClickShopButton()
-    {
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_CLICK_2);
-
-        ShopWindow shopWindow = WindowManager.Instance.GetWindow<ShopWindow>();
-        // Assigned, not added: Show returns without showing while the store is not ready, and
-        // the handler must not pile up over such taps.
-        shopWindow.onClickCloseButton = delegate
-        {
-            shopWindow.Hide();
-        };
-        shopWindow.Show();
-        WindowManager.Instance.GetTopBar().Show();
-    }
-
     public void OnClickLoginButton()
     {
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_CLICK_2);
-
-        if (!string.IsNullOrEmpty(Player.AccessToken))
-        {
-            return;
-        }
 
         // The account may come with other progress, so the map is built again.
         NetworkController.Instance.LoginFb(delegate
