@@ -84,6 +84,8 @@ namespace Host
 		static readonly Dictionary<string, string> Parents = new Dictionary<string, string> {
 			["UiBoostPanel.uiBoosts"] = "boostsGameObject",
 			["MapController.uiFogWar"] = "mapScrollRect.content",
+			["UiFogWar.moneyButtonText"] = "paidWorldGameObject",
+			["UiFogWar.coinsButtonText"] = "paidWorldGameObject",
 		};
 
 		/// <summary>Argument ranges of OnClick methods taking one int (one button per value).</summary>

@@ -82,7 +82,7 @@ public class MapTests
 	public void PaidWorldBoughtWithCoinsOpensButUnpaidMoneyLeavesItClosed()
 	{
 		GameSession session = OnMap(20, 20, () => { Levels.GetLevel(20).Stars = 3; Player.Coins = 250; });
-		Assert.Contains("map fog: paidWorld=BannerWorld_3\ntexts: uiFogWar/moneyButtonText='0.99 USD' uiFogWar/coinsButtonText='200'\n", session.Look());
+		Assert.Contains("map fog: paidWorld=BannerWorld_3\ntexts: paidWorldGameObject/moneyButtonText='0.99 USD' paidWorldGameObject/coinsButtonText='200'\n", session.Look());
 
 		Assert.Equal("(no change)\n", session.Run("tap OnClickMoneyButton"));
 		Assert.False(Levels.GetLevel(21).IsOpen);
