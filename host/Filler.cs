@@ -84,6 +84,8 @@ namespace Host
 		static readonly Dictionary<string, string> Parents = new Dictionary<string, string> {
 			["UiBoostPanel.uiBoosts"] = "boostsGameObject",
 			["MapController.uiFogWar"] = "mapScrollRect.content",
+			["UiFogWar.moneyButtonText"] = "paidWorldGameObject",
+			["UiFogWar.coinsButtonText"] = "paidWorldGameObject",
 		};
 
 		/// <summary>Components on a child of a class's object that no field of it names ("Class" -> component classes).</summary>
