@@ -1,0 +1,198 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>Issue 7: shop and purchases, starter pack, hint, free coins, spinner, daily quest, ads, rate.</summary>
+public class EconomyTests
+{
+	/// <summary>
+	/// A player started again on the map at `level` (the earlier ones won), the map's start windows
+	/// (daily quest, starter pack, rate) taken as already seen this session unless `setup` says otherwise.
+	/// </summary>
+	static GameSession Map(int level, Action setup = null)
+	{
+		var first = new GameSession();
+		LevelManager levels = SingletonResources<LevelManager>.Instance;
+		for (int i = 1; i <= level; i++) {
+			levels.GetLevel(i).IsOpen = true;
+			levels.GetLevel(i).Stars = i < level ? 3 : 0;
+		}
+		levels.CurrLevelIndex = level;
+		DailyQuestWindow.isShowDailyQuest = true;
+		StarterPackWindow.isShowStarterPack = true;
+		RateWindow.isShowRateApp = true;
+		setup?.Invoke();
+		PlayerPrefs.Save();
+		return new GameSession(first.DataFolder);
+	}
+
+	static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+	const string WinLevel7 = "swipe 0,4 1,4 2,4 3,4|swipe 0,1 1,1 2,1|swipe 4,2 5,2 6,2|wait 40";
+
+	[Fact]
+	public void StoreBuysByCurrencyUnpaidGivesNothingPaidGivesTheItemAndSaves()
+	{
+		GameSession s = Map(16);
+		s.Run("tap OnClickCoinsButton");
+		Assert.False(LevelManager.Instance.GetLevel(21).IsOpen);
+
+		Assert.Contains("uiTovars 0/costText='0.99 USD'", s.Run("tap OnClickShopButton"));
+		Assert.Contains("uiTovars 3/costText='50'", s.Look());
+		s.Run("tap uiTovars 3");
+		s.Run("tap uiTovars 9");
+		Assert.Equal(0, Player.Coins);
+		Assert.Equal(1, Player.BoostSwap);
+		Assert.False(PurchaseHandler.Instance.IsPurchaseProcess);
+
+		StandardPurchasingModule.AnswerNextPurchasePaidForTest();
+		Assert.Contains("topbar: shown coins 1000", s.Run("tap uiTovars 9"));
+		s.Run("tap uiTovars 3");
+		Assert.Equal(950, Player.Coins);
+		Assert.Equal(4, Player.BoostSwap);
+
+		s.Run("tap OnClickCloseButton", "tap OnClickCoinsButton");
+		Assert.Equal(750, Player.Coins);
+		Assert.True(LevelManager.Instance.GetLevel(21).IsOpen);
+
+		new GameSession(s.DataFolder);
+		Assert.Equal(750, Player.Coins);
+		Assert.True(LevelManager.Instance.GetLevel(21).IsOpen);
+	}
+
+	[Fact]
+	public void StarterPackFreeCoinsAndPauseHintGoThroughTheStore()
+	{
+		GameSession s = Map(16, () => StarterPackWindow.isShowStarterPack = false);
+		Assert.Contains("window: StarterPackWindow bodyText='30 coins, one of each boost, unlimited lives for 24 hours and no ads. Only 0.99 USD!'", s.BootOutput);
+		s.Run("tap OnClickOkButton");
+		Assert.False(Player.IsPurchasedStarterPack);
+		StandardPurchasingModule.AnswerNextPurchasePaidForTest();
+		Assert.Contains("- window: StarterPackWindow", s.Run("tap OnClickOkButton"));
+		Assert.True(Player.IsPurchasedStarterPack && Player.IsEnergyInfinity && !AdsController.IsShowAds);
+		Assert.Equal(30, Player.Coins);
+		Assert.Equal(2, Player.BoostFind);
+
+		s.Run("tap OnClickShopButton", "tap OnClickFreeCoinsButton");
+		Assert.Contains("+ topbar: shown coins 40", s.Run("tap OnClickAdsButton"));
+		Assert.DoesNotContain("FreeCoinsWindow", s.Look());
+		s.Run("tap OnClickCloseButton");
+
+		s.Run("tap MapLevel 16", "tap OnClickPlayButton");
+		Assert.Contains("hintButton/Text='Buy hint'", s.Run("tap OnClickPauseButton"));
+		string bought = s.Run("tap OnClickHintButton");
+		Assert.Contains("messageText='Read the second row", bought);
+		Assert.Contains("hintButton/Text='Hint'", bought);
+		Assert.Equal(10, Player.Coins);
+		s.Run("tap OnClickOkButton", "tap OnClickHintButton");
+		Assert.Equal(10, Player.Coins);
+		Assert.True(LevelManager.Instance.GetLevel(16).IsHintOpen);
+	}
+
+	[Fact]
+	public void SpinnerFreeAndAdSpinsStopOnTheDrawnPrizeAndCountDown()
+	{
+		GameSession s = Map(2);
+		s.Run("tap OnClickSpinnerButton", "tap OnClickFreeSpinButton");
+		Assert.Contains("+ window: PrizeWindow", s.Run("wait 20"));
+
+		SpinnerWindow spinner = UnityEngine.Object.FindObjectOfType<SpinnerWindow>();
+		PrizeWindow prizeWindow = UnityEngine.Object.FindObjectOfType<PrizeWindow>();
+		int prize = (int)Field(spinner, "currPrize");
+		float angle = 360 - ((RectTransform)Field(spinner, "whellRectTransform")).rotation.eulerAngles.z;
+		float centre = ((float[])Field(spinner, "anglePrizes"))[prize];
+		Assert.True(Math.Abs(((angle - centre) % 360 + 540) % 360 - 180) < 18, "wheel at " + angle + ", prize " + prize);
+		Assert.Same(((Sprite[])Field(prizeWindow, "sprites"))[prize], ((UnityEngine.UI.Image)Field(prizeWindow, "prizeImage")).sprite);
+		Assert.True(Player.Coins + Player.BoostSwap + Player.BoostBreak + Player.BoostRemove + Player.BoostFind > 4);
+
+		Assert.Contains("spinFreeButtonDisabledText='23h 59m'", s.Run("tap OnClickExitButton"));
+		int before = Player.Coins + Player.BoostSwap + Player.BoostBreak + Player.BoostRemove + Player.BoostFind;
+		s.Run("tap OnClickAdsSpinButton", "wait 20", "tap OnClickExitButton");
+		Assert.True(Player.Coins + Player.BoostSwap + Player.BoostBreak + Player.BoostRemove + Player.BoostFind > before);
+		Assert.Contains("spinAdsButtonDisabledText='29:5", s.Look());
+		Assert.DoesNotContain("OnClickFreeSpinButton", s.Look());
+
+		Player.SpinnerFreeDate = DateTime.UtcNow.AddSeconds(-1).Ticks;
+		Assert.Contains("OnClickFreeSpinButton", s.Run("wait 1.5"));
+	}
+
+	[Fact]
+	public void DailyQuestCountsPlayAndPaysOnceWhenComplete()
+	{
+		GameSession s = Map(7, () => {
+			DailyQuestManager.CurrDailyQuest = DailyQuestManager.GetDailyQuest(E_DailyQuestType.CollectWords);
+			DailyQuestManager.CurrDailyQuest.Value = 19;
+			DailyQuestWindow.isShowDailyQuest = false;
+		});
+		Assert.Contains("window: DailyQuestWindow titleText='Daily quest' coinsText='25' descriptionText='Make 20 words. Reward: 25 coins.' valueText='<color=#80838C>19</color>/20'", s.BootOutput);
+		s.Run("tap OnClickCloseButton", "tap MapLevel 7", "tap OnClickPlayButton");
+		s.Run(WinLevel7.Split('|'));
+		Assert.Contains("titleText='Quest complete!' coinsText='25' descriptionText='Make 20 words. Reward: 25 coins.' valueText='<color=#80838C>22</color>/20' buttonText='Get coins'", s.Run("tap OnClickMapButton"));
+		Assert.Contains("+ topbar: shown coins 25", s.Run("tap OnClickCloseButton"));
+
+		s = new GameSession(s.DataFolder);
+		Assert.DoesNotContain("DailyQuestWindow", s.BootOutput);
+		Assert.Equal(25, Player.Coins);
+	}
+
+	[Fact]
+	public void InterstitialsAfterALevelAndOnResumeUnlessAdsAreBoughtOff()
+	{
+		GameSession s = Map(7);
+		s.Run("pause", "resume");
+		Assert.True(AdsController.Instance.IsAvailablePauseAds);
+		s.Run("pause", "resume");
+		Assert.False(AdsController.Instance.IsAvailablePauseAds);
+
+		s.Run("pause", "resume", "tap MapLevel 7", "tap OnClickPlayButton");
+		s.Run(WinLevel7.Split('|'));
+		Assert.Contains("WinWindow", s.Look());
+		Assert.False(AdsController.Instance.IsAvailablePauseAds);
+		Assert.Equal(1, Statistics.ShowAdsLevelCount);
+
+		AdsController.IsShowAds = false;
+		s.Run("pause", "resume");
+		Assert.False(AdsController.Instance.IsAvailablePauseAds);
+	}
+
+	[Fact]
+	public void RewardedVideosOfEnergyAndBoostWindowsRewardOnce()
+	{
+		GameSession s = Map(27, () => {
+			Player.Energy = 0;
+			Player.IsPayer = false;
+			Player.BoostFind = 0;
+		});
+		s.Run("tap MapLevel 27", "tap OnClickPlayButton");
+		Assert.Contains("+ level 27 (Play)", s.Run("tap OnClickAdsButton"));
+		Assert.Equal(0, Player.Energy);
+
+		s.Run("wait 185", "tap OnClickBoostAdsButton");
+		Assert.Contains("uiWord/wordText=", s.Run("tap OnClickOkButton"));
+		Assert.Equal(0, Player.BoostFind);
+		Assert.Equal(2, AdsController.AdsLimitCount);
+	}
+
+	[Fact]
+	public void RateOkOpensTheStoreWithFourOrFiveStarsAndIsShownOnce()
+	{
+		GameSession s = Map(2, () => RateWindow.isShowRateApp = false);
+		s.Run("tap OnClickStarButton 3", "tap OnClickOkButton");
+		Assert.Contains("messageText='Thanks for rating the game!'", s.Look());
+		Assert.Empty(EngineHost.OpenedUrls);
+
+		s = Map(2, () => RateWindow.isShowRateApp = false);
+		Assert.Contains("window: RateWindow", s.BootOutput);
+		s.Run("tap OnClickStarButton 5", "tap OnClickOkButton");
+		Assert.Equal("market://details?id=com.lanvedex.wordicadeluxe#details-reviews", EngineHost.OpenedUrls.Single());
+		Assert.DoesNotContain("RateWindow", s.Look());
+
+		// The store page puts the game in the background; started again later, it asks no more.
+		s.Run("pause");
+		RateWindow.isShowRateApp = false;
+		Assert.DoesNotContain("RateWindow", new GameSession(s.DataFolder).BootOutput);
+	}
+}
