@@ -40,7 +40,7 @@ public class EconomyTests
 		s.Run("tap OnClickCoinsButton");
 		Assert.False(LevelManager.Instance.GetLevel(21).IsOpen);
 
-		Assert.Contains("uiTovars 0/costText='0.99 USD'", s.Run("tap OnClickShopButton"));
+		Assert.Contains("uiTovars 0/costText='0.99 USD'", s.Run("tap MapLevel 16", "tap OnClickShopButton"));
 		Assert.Contains("uiTovars 3/costText='50'", s.Look());
 		s.Run("tap uiTovars 3");
 		s.Run("tap uiTovars 9");
@@ -54,7 +54,7 @@ public class EconomyTests
 		Assert.Equal(950, Player.Coins);
 		Assert.Equal(4, Player.BoostSwap);
 
-		s.Run("tap OnClickCloseButton", "tap OnClickCoinsButton");
+		s.Run("tap OnClickCloseButton", "tap OnClickCloseButton", "tap OnClickCoinsButton");
 		Assert.Equal(750, Player.Coins);
 		Assert.True(LevelManager.Instance.GetLevel(21).IsOpen);
 
@@ -76,12 +76,12 @@ public class EconomyTests
 		Assert.Equal(30, Player.Coins);
 		Assert.Equal(2, Player.BoostFind);
 
-		s.Run("tap OnClickShopButton", "tap OnClickFreeCoinsButton");
+		s.Run("tap MapLevel 16", "tap OnClickShopButton", "tap OnClickFreeCoinsButton");
 		Assert.Contains("+ topbar: shown coins 40", s.Run("tap OnClickAdsButton"));
 		Assert.DoesNotContain("FreeCoinsWindow", s.Look());
 		s.Run("tap OnClickCloseButton");
 
-		s.Run("tap MapLevel 16", "tap OnClickPlayButton");
+		s.Run("tap OnClickPlayButton");
 		Assert.Contains("hintButton/Text='Buy hint'", s.Run("tap OnClickPauseButton"));
 		string bought = s.Run("tap OnClickHintButton");
 		Assert.Contains("messageText='Read the second row", bought);
