@@ -47,8 +47,13 @@ namespace Host
 				Scenes.RegisterAll();
 				SceneManager.LoadScene("LoaderScene");
 				var watch = Stopwatch.StartNew();
+				string shown = "";
 				for (int frames = 0; ActiveScene() == "LoaderScene" && frames < 120 * FramesPerSecond && watch.Elapsed.TotalSeconds < 60; frames++) {
 					StepFrame();
+					// What the loader shows (its status and progress texts), each time it changes.
+					string texts = string.Concat(AllObjects().Where(g => g.transform.parent == null).Select(r => Texts(r.transform, null)));
+					if (texts != shown && ActiveScene() == "LoaderScene")
+						log.Add("loader:" + (shown = texts));
 					if (EngineHost.IsBusy)
 						System.Threading.Thread.Sleep(2);
 				}
@@ -101,6 +106,51 @@ namespace Host
 			catch (Exception e) {
 				log.Add("exception: " + e.GetType().Name + ": " + e.Message + (Verbose ? "\n" + e.StackTrace : ""));
 			}
+			Trace();
+		}
+
+		// ---------------------------------------------------------------- what a command passed through
+
+		readonly List<string> seenWindows = new List<string>();
+		readonly List<string> pointerTrace = new List<string>();
+		string pointerStart;
+
+		/// <summary>
+		/// Notes each frame the open windows (a narrator line may come and go within one command) and the
+		/// tutorial pointer: where it was shown and the board cells it passes over (cell (c,r) of its canvas
+		/// at x = -6 + 66.5(c-3), y = -22 + 66(r-3)).
+		/// </summary>
+		void Trace()
+		{
+			foreach (var w in OpenWindows()) {
+				string line = "window: " + w.GetType().Name + Texts(w.transform, null);
+				if (!seenWindows.Contains(line))
+					seenWindows.Add(line);
+			}
+			var pointer = UnityEngine.Object.FindObjectOfType<Pointer>();
+			if (pointer == null || !pointer.gameObject.activeInHierarchy) {
+				pointerStart = null;
+				return;
+			}
+			var at = ((RectTransform)pointer.transform).anchoredPosition;
+			float c = (at.x + 6f) / 66.5f + 3f, r = (at.y + 22f) / 66f + 3f;
+			int ci = (int)Math.Round(c), ri = (int)Math.Round(r);
+			string cell = Math.Abs(c - ci) < 0.3f && Math.Abs(r - ri) < 0.3f && ci >= 0 && ci < Grid.CELL_COL && ri >= 0 && ri < Grid.CELL_ROW ? ci + "," + ri : null;
+			pointerStart = pointerStart ?? cell ?? "(" + Math.Round(at.x) + "," + Math.Round(at.y) + ")";
+			foreach (var mark in new[] { pointerStart, cell })
+				if (mark != null && !pointerTrace.Contains(mark))
+					pointerTrace.Add(mark);
+		}
+
+		/// <summary>Windows that came and went during the command, and the pointer's cells, as "~ " lines.</summary>
+		string Traced(string before, string after)
+		{
+			var s = new StringBuilder();
+			foreach (var line in seenWindows.Where(l => !before.Contains(l + "\n") && !after.Contains(l + "\n")))
+				s.Append("~ ").Append(line).Append('\n');
+			if (pointerTrace.Count > 0)
+				s.Append("~ pointer: ").Append(string.Join(" ", pointerTrace)).Append('\n');
+			return s.ToString();
 		}
 
 		/// <summary>
@@ -144,6 +194,8 @@ namespace Host
 				return "";
 			}
 			string before = Look();
+			seenWindows.Clear();
+			pointerTrace.Clear();
 			string result = "";
 			string logs = Captured(() => {
 				try {
@@ -154,7 +206,7 @@ namespace Host
 				}
 			});
 			string after = Look();
-			return result + logs + TakeLog() + Diff(before, after);
+			return result + logs + TakeLog() + Traced(before, after) + Diff(before, after);
 		}
 
 		string Do(string verb, string[] args, string line)

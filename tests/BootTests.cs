@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class BootTests
@@ -6,7 +7,55 @@ public class BootTests
 	public void NewPlayerBootsThroughTheIntroCartoonToLevelOne()
 	{
 		GameSession session = new GameSession();
-		Assert.Contains("CartoonScene", session.BootOutput);
+		Assert.Matches("loader: statusText='Loading pack [1-3] of 3: [0-9]+%'", session.BootOutput);
+		Assert.Contains("loader: statusText='Signing in...'", session.BootOutput);
+		Assert.Contains("loader: statusText='Opening the shop...'", session.BootOutput);
 		Assert.True(Player.Id > 0);
+		Assert.True(SingletonMonoBehaviour<PurchaseHandler>.Instance.IsInitialized());
+		Assert.Contains("scenes: MainScene+CartoonScene", session.BootOutput);
+
+		string cartoon = session.Run("wait 12");
+		Assert.Contains("Help us put the words back together!", cartoon);
+		Assert.Contains("OnClickContinueButton", cartoon);
+		string level = session.Run("tap OnClickContinueButton");
+		Assert.Contains("+ window: ManWindow messageText='Hi! Let's make words.", level);
+
+		string look = session.Look();
+		Assert.Contains("level 1 (Pause) score 0 stars at 20/50/80 steps 0 rule Steps stepsLimit=20", look);
+		Assert.Contains("task: WordsCollect 'Make 4 words of 3+ letters'", look);
+		Assert.Contains("3 | h     h     o     u     s     e     a", look);
+		Assert.Contains("uiSteps/text='20'", look);
+	}
+
+	/// <summary>A player whose level 2 is open (as the map opens it after level 1) starts on the map.</summary>
+	static GameSession PlayerWithLevelTwoOpen()
+	{
+		string folder = new GameSession().DataFolder;
+		LevelManager.Instance.GetLevel(1).Stars = 3;
+		LevelManager.Instance.GetLevel(2).IsOpen = true;
+		PlayerPrefs.Save();
+		return new GameSession(folder);
+	}
+
+	[Fact]
+	public void SecondStartWithLevelTwoOpenOpensTheMap()
+	{
+		GameSession session = PlayerWithLevelTwoOpen();
+		Assert.DoesNotContain("Signing in", session.BootOutput);
+		Assert.Contains("scenes: MainScene+MapScene", session.BootOutput);
+		Assert.Contains("map levels (# locked, * stars): 1*** 2 3#", session.BootOutput);
+	}
+
+	[Fact]
+	public void StartWithASavedGameResumesIt()
+	{
+		GameSession session = PlayerWithLevelTwoOpen();
+		session.Run("tap OnClickCloseButton", "tap MapLevel 2", "tap OnClickPlayButton", "wait 5", "touch 3,3", "wait 5");
+		Assert.Contains("uiSteps/text='14'", session.Run("swipe 1,4 2,4 3,4"));
+
+		GameSession again = new GameSession(session.DataFolder);
+		Assert.Contains("scenes: MainScene+GameScene", again.BootOutput);
+		Assert.Contains("level 2 (Play) score 9 stars at 30/60/90 steps 1", again.BootOutput);
+		Assert.Contains("task: WordsCollect 'Make 5 words of 3+ letters'", again.BootOutput);
 	}
 }
