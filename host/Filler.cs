@@ -268,7 +268,7 @@ namespace Host
 			return c;
 		}
 
-		/// <summary>What the editor gives a new widget: a label in a button, a viewport and content in a scroll view; windows start hidden.</summary>
+		/// <summary>What the editor gives a new widget: a label in a button, a sprite in an image, a viewport and content in a scroll view; windows start hidden.</summary>
 		static void Setup(Component c)
 		{
 			if (c is Button button) {
@@ -279,6 +279,10 @@ namespace Host
 				var viewport = NewChild(scroll.transform, "Viewport");
 				scroll.viewport = (RectTransform)Add(viewport.gameObject, typeof(RectTransform));
 				scroll.content = (RectTransform)Add(NewChild(viewport, "Content").gameObject, typeof(RectTransform));
+			}
+			else if (c is Image image) {
+				// An image placed in a scene shows a sprite (UiTask keeps the scene's one for the task types it has no icon for).
+				image.sprite = (Sprite)Blank(typeof(Sprite), c.gameObject.name);
 			}
 			else if (c is Window || c is UiTopBar) {
 				int layer = LayerMask.NameToLayer("Window");

@@ -135,7 +135,7 @@ namespace Host
 			var at = ((RectTransform)pointer.transform).anchoredPosition;
 			float c = (at.x + 6f) / 66.5f + 3f, r = (at.y + 22f) / 66f + 3f;
 			int ci = (int)Math.Round(c), ri = (int)Math.Round(r);
-			string cell = Math.Abs(c - ci) < 0.3f && Math.Abs(r - ri) < 0.3f && ci >= 0 && ci < Grid.CELL_COL && ri >= 0 && ri < Grid.CELL_ROW ? ci + "," + ri : null;
+			string cell = Math.Abs(c - ci) < 0.4f && Math.Abs(r - ri) < 0.4f && ci >= 0 && ci < Grid.CELL_COL && ri >= 0 && ri < Grid.CELL_ROW ? ci + "," + ri : null;
 			pointerStart = pointerStart ?? cell ?? "(" + Math.Round(at.x) + "," + Math.Round(at.y) + ")";
 			foreach (var mark in new[] { pointerStart, cell })
 				if (mark != null && !pointerTrace.Contains(mark))
@@ -476,7 +476,7 @@ namespace Host
 			var grid = typeof(GameController).GetField("grid", Any)?.GetValue(game) as Grid;
 			if (grid == null)
 				return;
-			s.Append("board (row 6 on top; a^ selected, a! target, a* freeze N, a# locked N, a4 limit, e energy, f flower):\n");
+			s.Append("board (row 6 on top; a^ selected, a! target, a* freeze N, a# locked N, a4 limit, e energy, f flower, a? found by Find):\n");
 			for (int r = Grid.CELL_ROW - 1; r >= 0; r--) {
 				s.Append(r).Append(" |");
 				for (int c = 0; c < Grid.CELL_COL; c++)
@@ -515,6 +515,7 @@ namespace Host
 				if (l.letterLimit > 0) s += l.letterLimit;
 				if (l.energy) s += "e";
 				if (l.flower) s += "f";
+				if ((typeof(ChipObject).GetField("spriteRenderer", Any)?.GetValue(chip) as SpriteRenderer)?.color == Config.COLOR_LETTER_FIND) s += "?";
 				break;
 			case BonusChipBase b:
 				s = "B:" + b.bonusType.ToString().Substring(0, 3);

@@ -531,9 +531,10 @@ public class TutorialController : MonoBehaviour
                 // No pointer on this level. Any collected word triggers the follow-up line.
                 yield return gameController.WaitForCollectWord(string.Empty);
 
-                // Pauses straight away, with no delay, unlike the other levels that pause after a
-                // collected word.
+                // Waits, as the other levels do after a collected word, for the word's fall and the
+                // swirl to end: a Resume before that would let the held selection be collected again.
                 gameController.Pause();
+                yield return new WaitForSeconds(2f);
                 manWindow.Show(Localization.Instance.Get("LEVEL_28_2"), emotion: ManWindow.E_Emotion.Lessen, audioClip: BundleManager.Instance.GetAsset<AudioClip>("localization", "Level_28_2"), duration: 3f);
                 yield return manWindow.WaitForHidden();
                 gameController.Resume();

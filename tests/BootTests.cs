@@ -15,7 +15,7 @@ public class BootTests
 		Assert.Contains("scenes: MainScene+CartoonScene", session.BootOutput);
 
 		string cartoon = session.Run("wait 12");
-		Assert.Contains("Help us put the words back together!", cartoon);
+		Assert.Contains("uiSlides 1/text='One night a storm blew through and scattered every word.' uiSlides 2/text='Help us put the words back together!'", cartoon);
 		Assert.Contains("OnClickContinueButton", cartoon);
 		string level = session.Run("tap OnClickContinueButton");
 		Assert.Contains("+ window: ManWindow messageText='Hi! Let's make words.", level);
