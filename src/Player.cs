@@ -202,8 +202,7 @@ public class Player
 
     public static bool IsPayer
     {
-        // Defaults to true when the key is missing.
-        get { return ObscuredPrefs.GetInt("is_payer", 1) != 0; }
+        get { return ObscuredPrefs.GetInt("is_payer", 0) != 0; }
         set { ObscuredPrefs.SetInt("is_payer", value ? 1 : 0); }
     }
 
