@@ -1,4 +1,4 @@
-// Stand-in for the Appodeal SDK's Android bridge: every ad is loaded; show plays it at once and calls the registered listener.
+// Stand-in for the Appodeal SDK's Android bridge: every ad is loaded; show plays it and calls the registered listener (a video when show has returned).
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
 using UnityEngine;
@@ -21,7 +21,8 @@ namespace AppodealAds.Unity.Android
 		}
 
 		/// <summary>
-		/// A video (rewarded or non-skippable) calls the registered video listener: shown, finished, closed(true).
+		/// A video (rewarded or non-skippable) plays on the next frame, after show has returned (the caller goes on
+		/// meanwhile, as with the SDK's ad screen), and calls the registered video listener: shown, finished, closed(true).
 		/// An interstitial calls the registered interstitial listener: shown, closed. Banners are only logged.
 		/// </summary>
 		public bool show(int adTypes)
@@ -31,11 +32,7 @@ namespace AppodealAds.Unity.Android
 			if ((adTypes & (Appodeal.REWARDED_VIDEO | Appodeal.NON_SKIPPABLE_VIDEO)) != 0)
 			{
 				if (videoListener != null)
-				{
-					videoListener.onNonSkippableVideoShown();
-					videoListener.onNonSkippableVideoFinished();
-					videoListener.onNonSkippableVideoClosed(true);
-				}
+					new GameObject("AppodealVideo").AddComponent<VideoScreen>().listener = videoListener;
 			}
 			else if ((adTypes & Appodeal.INTERSTITIAL) != 0)
 			{
@@ -69,6 +66,20 @@ namespace AppodealAds.Unity.Android
 		public void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener)
 		{
 			videoListener = listener;
+		}
+
+		/// <summary>The video's screen: plays to the end on its first frame, then closes.</summary>
+		private class VideoScreen : MonoBehaviour
+		{
+			public INonSkippableVideoAdListener listener;
+
+			private void Start()
+			{
+				listener.onNonSkippableVideoShown();
+				listener.onNonSkippableVideoFinished();
+				listener.onNonSkippableVideoClosed(true);
+				Destroy(gameObject);
+			}
 		}
 
 		private static string TypeName(int adTypes)
