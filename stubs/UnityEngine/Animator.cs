@@ -76,12 +76,6 @@ namespace UnityEngine
             return hash;
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            StringToHash(stateName);
-            Start(stateName, normalizedTime);
-        }
-
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             string name;

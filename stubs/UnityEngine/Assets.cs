@@ -6,28 +6,19 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        internal int m_Width;
-        internal int m_Height;
-
         internal Texture() { }
-
-        public int width => m_Width;
-        public int height => m_Height;
     }
 
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            m_Width = width;
-            m_Height = height;
         }
     }
 
     /// <summary>A blank sprite: a quad of its texture's size at 100 pixels per unit.</summary>
     public sealed class Sprite : Object
     {
-        private Texture2D m_Texture;
         private Rect m_Rect;
         private Vector2 m_Pivot;
         private float m_PixelsPerUnit = 100f;
@@ -36,7 +27,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            var s = new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            var s = new Sprite { m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
             if (texture != null) s.name = texture.name;
             return s;
         }
@@ -50,7 +41,6 @@ namespace UnityEngine
             return s;
         }
 
-        public Texture2D texture => m_Texture;
         public Rect rect => m_Rect;
         public float pixelsPerUnit => m_PixelsPerUnit;
 
@@ -100,11 +90,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] m_Bytes;
-
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
 
         internal TextAsset(byte[] bytes, string name)
         {

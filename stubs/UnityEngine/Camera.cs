@@ -32,8 +32,6 @@ namespace UnityEngine
     {
         public static int width => 720;
 
-        public static int height => 1280;
-
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -108,8 +106,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D

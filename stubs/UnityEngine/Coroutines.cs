@@ -29,15 +29,14 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// An operation that finishes later. Subclasses finish it with <see cref="SetDone"/> (and may report
-    /// <see cref="SetProgress"/>); it may be finished from any thread. Unfinished operations keep EngineHost.IsBusy true.
+    /// An operation that finishes later. Subclasses finish it with <see cref="SetDone"/>; it may be
+    /// finished from any thread. Unfinished operations keep EngineHost.IsBusy true.
     /// </summary>
     public class AsyncOperation : YieldInstruction
     {
         private static readonly HashSet<AsyncOperation> unfinished = new HashSet<AsyncOperation>();
 
         private volatile bool m_IsDone;
-        private float m_Progress;
 
         public AsyncOperation()
         {
@@ -46,13 +45,8 @@ namespace UnityEngine
 
         public bool isDone => m_IsDone;
 
-        public float progress => m_IsDone ? 1f : m_Progress;
-
-        protected internal void SetProgress(float value) => m_Progress = value;
-
         protected internal void SetDone()
         {
-            m_Progress = 1f;
             m_IsDone = true;
             lock (unfinished) unfinished.Remove(this);
         }
@@ -72,7 +66,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         /// <summary>What it waits on: null, WaitForSeconds, Coroutine, AsyncOperation, CustomYieldInstruction.</summary>
@@ -90,7 +83,7 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             running.Add(co);
             Advance(co);
@@ -101,12 +94,6 @@ namespace UnityEngine
         {
             if (co.m_Done) return;
             Finish(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.ToArray())
-                if (co.m_Owner == (object)owner && co.m_Routine == routine) Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -53,8 +53,6 @@ namespace UnityEngine
         internal const float FrameLength = 1f / 60f;
 
         /// <summary>Game time in seconds at the start of this frame (frames * 1/60).</summary>
-        public static float time => (float)timeAsDouble;
-
         internal static double timeAsDouble => Engine.Frame / 60.0;
 
         public static float deltaTime => FrameLength;

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        /// <summary>Frames run so far; Time.time is Frame / 60.</summary>
+        /// <summary>Frames run so far; game time is Frame / 60.</summary>
         internal static int Frame;
 
         private static bool inStep;

@@ -5,10 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325,
     }
 
     public enum TouchPhase
@@ -17,20 +14,18 @@ namespace UnityEngine
         Moved = 1,
         Stationary = 2,
         Ended = 3,
-        Canceled = 4,
     }
 
     public struct Touch
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     /// <summary>
     /// The pointer the host sets: each SetPointer call is taken by one frame in order (a press and a release
     /// given between two frames are seen in two frames). While down: Mouse0 held, one touch (Began on the
-    /// first frame, then Moved or Stationary); the frame it goes up: GetKeyUp and a touch with phase Ended.
+    /// first frame, then Moved or Stationary); the frame it goes up: a touch with phase Ended.
     /// </summary>
     public static class Input
     {
@@ -68,8 +63,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => IsMouse(key) && down && !wasDown;
 
-        public static bool GetKeyUp(KeyCode key) => IsMouse(key) && !down && wasDown;
-
         public static bool anyKeyDown => down && !wasDown;
 
         public static Vector3 mousePosition => new Vector3(pointer.x, pointer.y, 0f);
@@ -84,7 +77,7 @@ namespace UnityEngine
                 TouchPhase phase = !down ? TouchPhase.Ended
                     : !wasDown ? TouchPhase.Began
                     : pointer != lastPointer ? TouchPhase.Moved : TouchPhase.Stationary;
-                return new[] { new Touch { position = pointer, phase = phase, fingerId = 0 } };
+                return new[] { new Touch { position = pointer, phase = phase } };
             }
         }
     }

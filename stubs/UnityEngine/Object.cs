@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => IsAlive(o);
-
         public override bool Equals(object other)
         {
             if (other is Object o) return this == o;
@@ -172,8 +170,7 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             Component c = Engine.CreateComponent(componentType, this);
             m_Components.Add(c);
@@ -239,15 +236,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the method on every MonoBehaviour of this object (inactive objects get nothing).</summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!activeInHierarchy) return;
-            bool found = Engine.SendMessage(this, methodName, value, value != null);
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
         /// <summary>Finds an active GameObject in a scene by name.</summary>
         public static GameObject Find(string name)
         {
@@ -256,12 +244,6 @@ namespace UnityEngine
                 if (go.name == name && !go.IsTemplate && go.activeInHierarchy) return go;
             return null;
         }
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1,
     }
 
     public class Component : Object
@@ -290,8 +272,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 
     }
 
@@ -338,12 +318,6 @@ namespace UnityEngine
         {
             if (routine == null) return;
             if (routine.m_Owner == this) Scheduler.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine == null) return;
-            Scheduler.Stop(this, routine);
         }
 
         public void StopAllCoroutines() => Scheduler.StopAll(this);

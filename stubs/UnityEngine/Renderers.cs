@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
     }
 
     public sealed class SpriteRenderer : Renderer

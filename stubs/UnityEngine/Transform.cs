@@ -33,10 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => m_Children.Count;
-
-        public Transform GetChild(int index) => m_Children[index];
-
         public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -183,12 +179,6 @@ namespace UnityEngine
         {
             get => m_SizeDelta;
             set => m_SizeDelta = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
         }
 
         public Vector2 offsetMax

@@ -26,16 +26,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return obscured.value;
 		}
 
-		public static ObscuredFloat operator ++(ObscuredFloat obscured)
-		{
-			return new ObscuredFloat(obscured.value + 1f);
-		}
-
-		public static ObscuredFloat operator --(ObscuredFloat obscured)
-		{
-			return new ObscuredFloat(obscured.value - 1f);
-		}
-
 		public override string ToString()
 		{
 			return value.ToString();

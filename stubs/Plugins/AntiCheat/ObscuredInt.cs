@@ -31,11 +31,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return new ObscuredInt(obscured.value + 1);
 		}
 
-		public static ObscuredInt operator --(ObscuredInt obscured)
-		{
-			return new ObscuredInt(obscured.value - 1);
-		}
-
 		public override string ToString()
 		{
 			return value.ToString();

@@ -7,7 +7,6 @@ namespace AppodealAds.Unity.Android
 {
 	public class AndroidAppodealClient : IAppodealAdsClient
 	{
-		private IInterstitialAdListener interstitialListener;
 		private INonSkippableVideoAdListener videoListener;
 
 		public void initialize(string appKey, int adTypes)
@@ -23,7 +22,7 @@ namespace AppodealAds.Unity.Android
 		/// <summary>
 		/// A video (rewarded or non-skippable) plays on the next frame, after show has returned (the caller goes on
 		/// meanwhile, as with the SDK's ad screen), and calls the registered video listener: shown, finished, closed(true).
-		/// An interstitial calls the registered interstitial listener: shown, closed. Banners are only logged.
+		/// Interstitials and banners are only logged.
 		/// </summary>
 		public bool show(int adTypes)
 		{
@@ -33,14 +32,6 @@ namespace AppodealAds.Unity.Android
 			{
 				if (videoListener != null)
 					new GameObject("AppodealVideo").AddComponent<VideoScreen>().listener = videoListener;
-			}
-			else if ((adTypes & Appodeal.INTERSTITIAL) != 0)
-			{
-				if (interstitialListener != null)
-				{
-					interstitialListener.onInterstitialShown();
-					interstitialListener.onInterstitialClosed();
-				}
 			}
 			return true;
 		}
@@ -56,11 +47,6 @@ namespace AppodealAds.Unity.Android
 
 		public void disableNetwork(string network)
 		{
-		}
-
-		public void setInterstitialCallbacks(IInterstitialAdListener listener)
-		{
-			interstitialListener = listener;
 		}
 
 		public void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener)

@@ -5,7 +5,6 @@ namespace AppodealAds.Unity.Api
 {
 	public class Appodeal
 	{
-		public const int NONE = 0;
 		public const int INTERSTITIAL = 1;
 		public const int BANNER = 4;
 		public const int BANNER_BOTTOM = 8;
@@ -13,7 +12,7 @@ namespace AppodealAds.Unity.Api
 		public const int REWARDED_VIDEO = 128;
 		public const int NON_SKIPPABLE_VIDEO = 256;
 
-		public enum LogLevel { None, Debug, Verbose }
+		public enum LogLevel { None }
 
 		private static IAppodealAdsClient client;
 
@@ -51,11 +50,6 @@ namespace AppodealAds.Unity.Api
 		public static void disableNetwork(string network)
 		{
 			getInstance().disableNetwork(network);
-		}
-
-		public static void setInterstitialCallbacks(IInterstitialAdListener listener)
-		{
-			getInstance().setInterstitialCallbacks(listener);
 		}
 
 		public static void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener)

@@ -11,7 +11,6 @@ namespace AppodealAds.Unity.Common
 		void hide(int adTypes);
 		void setLogLevel(Appodeal.LogLevel logLevel);
 		void disableNetwork(string network);
-		void setInterstitialCallbacks(IInterstitialAdListener listener);
 		void setNonSkippableVideoCallbacks(INonSkippableVideoAdListener listener);
 	}
 }

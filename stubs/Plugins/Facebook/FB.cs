@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK (Facebook.Unity) sign-in: no network; the signed-in user comes from settings.
 // Settings (environment variables, read at each call):
 //   FB_USER        the Facebook user that signs in (default "fbuser1").
-//                  Log-in makes AccessToken { UserId = "fb_" + FB_USER, TokenString = "fbtoken:" + UserId },
+//                  Log-in makes AccessToken { TokenString = "fbtoken:fb_" + FB_USER },
 //                  e.g. "fbtoken:fb_fbuser1"; the server stand-in can read the user from the token.
 //   FB_INVITE_IDS  comma-separated user ids that AppRequest reports as invited (none by default).
 // Init always succeeds; LogOut clears the token. The token lives in memory only. Callbacks run synchronously.
@@ -40,11 +40,8 @@ namespace Facebook.Unity
 
 		public string TokenString { get; private set; }
 
-		public string UserId { get; private set; }
-
-		internal AccessToken(string userId, string tokenString)
+		internal AccessToken(string tokenString)
 		{
-			UserId = userId;
 			TokenString = tokenString;
 		}
 	}
@@ -69,7 +66,7 @@ namespace Facebook.Unity
 			string user = Environment.GetEnvironmentVariable("FB_USER");
 			if (string.IsNullOrEmpty(user)) user = "fbuser1";
 			string userId = "fb_" + user;
-			AccessToken.CurrentAccessToken = new AccessToken(userId, "fbtoken:" + userId);
+			AccessToken.CurrentAccessToken = new AccessToken("fbtoken:" + userId);
 			Debug.Log("FB stand-in: logged in as " + userId);
 			if (callback != null) callback(new Result());
 		}

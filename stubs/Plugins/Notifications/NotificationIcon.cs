@@ -3,11 +3,5 @@ namespace Assets.SimpleAndroidNotifications
 {
 	public enum NotificationIcon
 	{
-		Bell,
-		Clock,
-		Event,
-		Heart,
-		Message,
-		Star
 	}
 }

@@ -19,11 +19,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => Calls.Add(call);
 
-        public void RemoveListener(UnityAction call) => Calls.RemoveAll(c => c.Equals(call));
-
-        public void RemoveAllListeners() => Calls.Clear();
-
-        // Listeners added or removed by a listener take effect from the next Invoke, as in Unity.
+        // Listeners added by a listener take effect from the next Invoke, as in Unity.
         public void Invoke()
         {
             foreach (UnityAction call in Calls.ToArray())
@@ -39,10 +35,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> Calls => m_Calls ??= new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => Calls.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => Calls.RemoveAll(c => c.Equals(call));
-
-        public void RemoveAllListeners() => Calls.Clear();
 
         public void Invoke(T0 arg0)
         {

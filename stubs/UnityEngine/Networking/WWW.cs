@@ -98,57 +98,20 @@ namespace UnityEngine
             }
         }
 
-        // A new blank texture of the downloaded picture's size (read from a PNG or JPEG header); an
-        // 8 x 8 one, as Unity's question mark, when the data is no such picture. null before the end.
+        // A new blank texture (the stand-in's textures hold no pixels). null before the end.
         public Texture2D texture
         {
             get
             {
                 if (!m_Request.isDone)
                     return null;
-                byte[] data = m_Request.downloadHandler.data;
-                if (!TryReadPngSize(data, out int width, out int height) && !TryReadJpegSize(data, out width, out height))
-                    width = height = 8;
-                return new Texture2D(width, height);
+                return new Texture2D(8, 8);
             }
         }
 
         public void Dispose()
         {
             m_Request.Dispose();
-        }
-
-        private static bool TryReadPngSize(byte[] d, out int width, out int height)
-        {
-            width = height = 0;
-            // Signature 89 'P' 'N' 'G', then the IHDR chunk: width and height big-endian at 16 and 20.
-            if (d.Length < 24 || d[0] != 0x89 || d[1] != 'P' || d[2] != 'N' || d[3] != 'G')
-                return false;
-            width = (d[16] << 24) | (d[17] << 16) | (d[18] << 8) | d[19];
-            height = (d[20] << 24) | (d[21] << 16) | (d[22] << 8) | d[23];
-            return width > 0 && height > 0;
-        }
-
-        private static bool TryReadJpegSize(byte[] d, out int width, out int height)
-        {
-            width = height = 0;
-            if (d.Length < 4 || d[0] != 0xFF || d[1] != 0xD8)
-                return false;
-            // Walks the segments to a start-of-frame marker (C0..CF except C4, C8, CC): height, then width.
-            int i = 2;
-            while (i + 9 < d.Length && d[i] == 0xFF)
-            {
-                byte marker = d[i + 1];
-                int length = (d[i + 2] << 8) | d[i + 3];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                {
-                    height = (d[i + 5] << 8) | d[i + 6];
-                    width = (d[i + 7] << 8) | d[i + 8];
-                    return width > 0 && height > 0;
-                }
-                i += 2 + length;
-            }
-            return false;
         }
     }
 }

@@ -154,7 +154,5 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => SceneManagerState.loaded.Count;
 
         public static Scene GetSceneAt(int index) => new Scene(SceneManagerState.loaded[index]);
-
-        public static Scene GetActiveScene() => new Scene(SceneManagerState.ActiveSceneData);
     }
 }
