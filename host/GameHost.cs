@@ -101,6 +101,24 @@ namespace Host
 			catch (Exception e) {
 				log.Add("exception: " + e.GetType().Name + ": " + e.Message + (Verbose ? "\n" + e.StackTrace : ""));
 			}
+			NoteFlies();
+		}
+
+		/// <summary>Texts that flew up over the board (TextFly, shown for under two seconds) during a command, in order.</summary>
+		readonly List<string> flown = new List<string>();
+		readonly HashSet<TextFly> flying = new HashSet<TextFly>();
+
+		void NoteFlies()
+		{
+			var now = new HashSet<TextFly>();
+			for (int i = 0; i < SceneManager.sceneCount; i++)
+				foreach (var fly in SceneManager.GetSceneAt(i).GetRootGameObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<TextFly>()).Where(f => f != null)) {
+					now.Add(fly);
+					if (!flying.Contains(fly))
+						flown.Add((typeof(TextFly).GetField("textMesh", Any)?.GetValue(fly) as TextMesh)?.text);
+				}
+			flying.Clear();
+			flying.UnionWith(now);
 		}
 
 		/// <summary>
@@ -145,6 +163,7 @@ namespace Host
 			}
 			string before = Look();
 			string result = "";
+			flown.Clear();
 			string logs = Captured(() => {
 				try {
 					result = Do(verb, words.Skip(1).ToArray(), command.Trim());
@@ -154,7 +173,8 @@ namespace Host
 				}
 			});
 			string after = Look();
-			return result + logs + TakeLog() + Diff(before, after);
+			string flew = flown.Count == 0 ? "" : "flew:" + string.Concat(flown.Select(t => " '" + t + "'")) + "\n";
+			return result + logs + TakeLog() + flew + Diff(before, after);
 		}
 
 		string Do(string verb, string[] args, string line)
@@ -227,6 +247,12 @@ namespace Host
 			EngineHost.SetPointer(false, points[points.Count - 1]);
 			Frames(1);
 			Settle(SettleSeconds);
+			// A move resolves over a few seconds (deletes, falls, a new row): run on until the board takes input again.
+			var game = FindComponent<GameController>();
+			var field = typeof(GameController).GetField("isInputAccess", Any);
+			for (int i = 0; game != null && i < MaxSettleSeconds * FramesPerSecond && !(bool)field.GetValue(game) && TopWindow() == null
+				&& game.GetType().GetField("gameState", Any).GetValue(game).ToString() == "Play"; i++)
+				StepFrame();
 			return "";
 		}
 
