@@ -214,6 +214,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void FillGrid(ChipBase[,] chips) {
+		findWord = new KeyValuePair<string, List<Pos2>>();
 		grid.ClearBufferContains();
 		grid.DestroyChipObjects();
 
@@ -1456,8 +1457,6 @@ public class GameController : MonoBehaviour {
 		// The bonus spawns on the last removed cell, which is only empty if a chip was actually
 		// removed; frozen or locked letters only lose a degree and stay put.
 		if (level.rule.LevelAddChipsType != E_LevelAddChipsType.None && currWord.Length > 4 && posRemovedList.Count > 0) {
-			SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_BONUS_CREATE);
-
 			Pos2 bonusPos = posRemovedList[posRemovedList.Count - 1];
 
 			BonusChipObject bonusChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Bonus]).GetComponent<BonusChipObject>();
@@ -1492,7 +1491,7 @@ public class GameController : MonoBehaviour {
 			textFly.Show(Localization.Instance.Get("FLY_AMAZING"), grid.GetCenterPosition());
 		} else if (currWord.Length > 6) {
 			if (!Config.IS_EDITOR)
-				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Fine"));
+				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Excellent"));
 
 			TextFly textFly = ObjectPool.Spawn(textFlyPrefab).GetComponent<TextFly>();
 			textFly.Show(Localization.Instance.Get("FLY_EXCELLENT"), grid.GetCenterPosition());
@@ -1504,7 +1503,7 @@ public class GameController : MonoBehaviour {
 			textFly.Show(Localization.Instance.Get("FLY_GENIAL"), grid.GetCenterPosition());
 		} else if (currWord.Length > 4) {
 			if (!Config.IS_EDITOR)
-				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Excellent"));
+				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Fine"));
 
 			TextFly textFly = ObjectPool.Spawn(textFlyPrefab).GetComponent<TextFly>();
 			textFly.Show(Localization.Instance.Get("FLY_FINE"), grid.GetCenterPosition());

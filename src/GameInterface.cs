@@ -217,7 +217,7 @@ public class GameInterface : InterfaceController
         pauseWindow.onClickUndoButton += delegate
         {
             MessageWindow messageWindow = WindowManager.Instance.GetWindow<MessageWindow>();
-            messageWindow.onClickCancelButton += delegate { messageWindow.Hide(); };
+            messageWindow.onClickCancelButton += delegate { messageWindow.onEndHideAnimation = () => WindowManager.Instance.GetTopBar().Hide(); messageWindow.Hide(); };
             messageWindow.onClickOkButton += delegate {
                 // Undo costs a flat 10 coins, the same number shown in the confirm text below.
                 // Without enough coins, the shop opens instead.

@@ -90,7 +90,7 @@ public class Wordbook
 					// Running total of weights; the first index where it reaches the random value
 					// wins, e.g. 0.3 in English picks the second vowel.
 					shiftValue += glasFactor[i];
-					if (shiftValue >= rndValue)
+					if (shiftValue >= rndValue || i == glasFactor.Length - 1)
 					{
 						return glasIndex[i];
 					}
@@ -101,7 +101,7 @@ public class Wordbook
 				for (var i = 0; i < soglFactor.Length; i++)
 				{
 					shiftValue += soglFactor[i];
-					if (shiftValue >= rndValue)
+					if (shiftValue >= rndValue || i == soglFactor.Length - 1)
 					{
 						return soglIndex[i];
 					}
@@ -115,7 +115,7 @@ public class Wordbook
 				for (var i = 0; i < soglFactor.Length; i++)
 				{
 					shiftValue += soglFactor[i];
-					if (shiftValue >= rndValue)
+					if (shiftValue >= rndValue || i == soglFactor.Length - 1)
 					{
 						return soglIndex[i];
 					}
@@ -126,7 +126,7 @@ public class Wordbook
 				for (var i = 0; i < glasFactor.Length; i++)
 				{
 					shiftValue += glasFactor[i];
-					if (shiftValue >= rndValue)
+					if (shiftValue >= rndValue || i == glasFactor.Length - 1)
 					{
 						return glasIndex[i];
 					}
@@ -134,7 +134,8 @@ public class Wordbook
 			}
 		}
 
-		// Reached when the weights sum below the random value, or when no language has been set.
+		// Not reached: the last letter of a group takes what its weights, summing just below 1,
+		// leave over.
 		return -1;
 	}
 
