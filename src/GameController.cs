@@ -704,18 +704,22 @@ public class GameController : MonoBehaviour {
 	private IEnumerator RemoveTopRows(int rows) {
 		yield return new WaitForSeconds(1f);
 
-		posTargetList.Clear();
+		List<Pos2> posList = new List<Pos2>();
 
 		// Clears the rows from the top down: j=7 is the buffer row, so rows=2 clears rows 7 and 6.
 		for (int j = 7; j > 7 - rows; j--) {
 			for (int i = 0; i < 7; i++) {
 				ChipObject chipObject = grid.GetChipObject(i, j);
 				if (chipObject != null && chipObject.CanRemoveBoost())
-					posTargetList.Add(new Pos2(i, j));
+					posList.Add(new Pos2(i, j));
 			}
 		}
 
-		yield return DeleteChips(posTargetList, true);
+		yield return DeleteChips(posList, true);
+
+		// A bonus among them fires on its own targets; the game goes on once it and those it hits are done.
+		while (coroutinePlayCount > 0)
+			yield return null;
 
 		ClearSelection();
 		ClearTarget();

@@ -155,15 +155,18 @@ public class PlayTests
 		Assert.Contains("LossWindow titleText='Level failed'", s.Run("tap OnClickCancelButton"));
 		Assert.Contains("+ scenes: MainScene+MapScene", s.Run("tap OnClickMapButton"));
 
-		// Level 24: four words beside column 6 raise it to row 7; two rows go for 15 coins.
+		// Level 24, new letters drawn from seed 2 (a vowel turn first): the last of four words leaves a
+		// bomb in row 6 and raises column 6 to row 7; two rows go for 15 coins, the bomb hits its neighbours.
 		s = Level(24);
 		Player.Coins = 15;
-		s.Run("swipe 2,3 3,3 3,2", "swipe 2,0 3,1 2,2", "swipe 5,1 4,0 4,1", "swipe 4,1 3,0 4,0");
+		typeof(Wordbook).GetField("isGlasTurn", Any).SetValue(Wordbook.Instance, false);
+		EngineHost.SetRandomSeed(2);
+		s.Run("swipe 1,0 2,0 1,1", "swipe 0,0 1,1 1,0", "swipe 1,0 2,1 3,2", "swipe 3,5 3,4 4,4 5,5 6,6");
 		Assert.Contains("RowsWindow bodyText='The letters reached the top! Remove 2 rows for 15 coins?'", s.Look());
+		Assert.IsType<BonusChipObject>(At(6, 6));
 		s.Run("tap OnClickOkButton", "wait 2");
-		Assert.Contains("level 24 (Play)", s.Look());
-		Assert.Null(At(6, 6));
-		Assert.NotNull(At(6, 5));
+		Assert.Contains("level 24 (Play) score 55", s.Look());
+		Assert.All(new[] { At(6, 6), At(5, 6), At(5, 5), At(6, 5) }, Assert.Null);
 	}
 
 	[Fact]
