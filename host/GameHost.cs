@@ -107,6 +107,7 @@ namespace Host
 				log.Add("exception: " + e.GetType().Name + ": " + e.Message + (Verbose ? "\n" + e.StackTrace : ""));
 			}
 			Trace();
+			NoteFlies();
 		}
 
 		// ---------------------------------------------------------------- what a command passed through
@@ -153,6 +154,23 @@ namespace Host
 			return s.ToString();
 		}
 
+		/// <summary>Texts that flew up over the board (TextFly, shown for under two seconds) during a command, in order.</summary>
+		readonly List<string> flown = new List<string>();
+		readonly HashSet<TextFly> flying = new HashSet<TextFly>();
+
+		void NoteFlies()
+		{
+			var now = new HashSet<TextFly>();
+			for (int i = 0; i < SceneManager.sceneCount; i++)
+				foreach (var fly in SceneManager.GetSceneAt(i).GetRootGameObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<TextFly>()).Where(f => f != null)) {
+					now.Add(fly);
+					if (!flying.Contains(fly))
+						flown.Add((typeof(TextFly).GetField("textMesh", Any)?.GetValue(fly) as TextMesh)?.text);
+				}
+			flying.Clear();
+			flying.UnionWith(now);
+		}
+
 		/// <summary>
 		/// Runs frames until the game is idle: at least minSeconds of game time, then until no web request or
 		/// async operation is pending; at most MaxSettleSeconds of game time and MaxRealSeconds of real time.
@@ -197,6 +215,7 @@ namespace Host
 			seenWindows.Clear();
 			pointerTrace.Clear();
 			string result = "";
+			flown.Clear();
 			string logs = Captured(() => {
 				try {
 					result = Do(verb, words.Skip(1).ToArray(), command.Trim());
@@ -206,7 +225,8 @@ namespace Host
 				}
 			});
 			string after = Look();
-			return result + logs + TakeLog() + Traced(before, after) + Diff(before, after);
+			string flew = flown.Count == 0 ? "" : "flew:" + string.Concat(flown.Select(t => " '" + t + "'")) + "\n";
+			return result + logs + TakeLog() + flew + Traced(before, after) + Diff(before, after);
 		}
 
 		string Do(string verb, string[] args, string line)
@@ -292,6 +312,12 @@ namespace Host
 			EngineHost.SetPointer(false, points[points.Count - 1]);
 			Frames(1);
 			Settle(SettleSeconds);
+			// A move resolves over a few seconds (deletes, falls, a new row): run on until the board takes input again.
+			var game = FindComponent<GameController>();
+			var field = typeof(GameController).GetField("isInputAccess", Any);
+			for (int i = 0; game != null && i < MaxSettleSeconds * FramesPerSecond && !(bool)field.GetValue(game) && TopWindow() == null
+				&& game.GetType().GetField("gameState", Any).GetValue(game).ToString() == "Play"; i++)
+				StepFrame();
 			return "";
 		}
 

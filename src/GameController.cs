@@ -214,6 +214,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void FillGrid(ChipBase[,] chips) {
+		findWord = new KeyValuePair<string, List<Pos2>>();
 		grid.ClearBufferContains();
 		grid.DestroyChipObjects();
 
@@ -703,18 +704,22 @@ public class GameController : MonoBehaviour {
 	private IEnumerator RemoveTopRows(int rows) {
 		yield return new WaitForSeconds(1f);
 
-		posTargetList.Clear();
+		List<Pos2> posList = new List<Pos2>();
 
 		// Clears the rows from the top down: j=7 is the buffer row, so rows=2 clears rows 7 and 6.
 		for (int j = 7; j > 7 - rows; j--) {
 			for (int i = 0; i < 7; i++) {
 				ChipObject chipObject = grid.GetChipObject(i, j);
 				if (chipObject != null && chipObject.CanRemoveBoost())
-					posTargetList.Add(new Pos2(i, j));
+					posList.Add(new Pos2(i, j));
 			}
 		}
 
-		yield return DeleteChips(posTargetList, true);
+		yield return DeleteChips(posList, true);
+
+		// A bonus among them fires on its own targets; the game goes on once it and those it hits are done.
+		while (coroutinePlayCount > 0)
+			yield return null;
 
 		ClearSelection();
 		ClearTarget();
@@ -1456,8 +1461,6 @@ public class GameController : MonoBehaviour {
 		// The bonus spawns on the last removed cell, which is only empty if a chip was actually
 		// removed; frozen or locked letters only lose a degree and stay put.
 		if (level.rule.LevelAddChipsType != E_LevelAddChipsType.None && currWord.Length > 4 && posRemovedList.Count > 0) {
-			SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_BONUS_CREATE);
-
 			Pos2 bonusPos = posRemovedList[posRemovedList.Count - 1];
 
 			BonusChipObject bonusChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Bonus]).GetComponent<BonusChipObject>();
@@ -1492,7 +1495,7 @@ public class GameController : MonoBehaviour {
 			textFly.Show(Localization.Instance.Get("FLY_AMAZING"), grid.GetCenterPosition());
 		} else if (currWord.Length > 6) {
 			if (!Config.IS_EDITOR)
-				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Fine"));
+				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Excellent"));
 
 			TextFly textFly = ObjectPool.Spawn(textFlyPrefab).GetComponent<TextFly>();
 			textFly.Show(Localization.Instance.Get("FLY_EXCELLENT"), grid.GetCenterPosition());
@@ -1504,7 +1507,7 @@ public class GameController : MonoBehaviour {
 			textFly.Show(Localization.Instance.Get("FLY_GENIAL"), grid.GetCenterPosition());
 		} else if (currWord.Length > 4) {
 			if (!Config.IS_EDITOR)
-				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Excellent"));
+				SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(BundleManager.Instance.GetAsset<AudioClip>("localization", "Other_Fine"));
 
 			TextFly textFly = ObjectPool.Spawn(textFlyPrefab).GetComponent<TextFly>();
 			textFly.Show(Localization.Instance.Get("FLY_FINE"), grid.GetCenterPosition());
