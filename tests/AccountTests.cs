@@ -22,13 +22,11 @@ public class AccountTests : IDisposable
 	static GameSession OnMap(string fbUser, Action prefs = null)
 	{
 		Environment.SetEnvironmentVariable("FB_USER", fbUser);
-		GameSession first = new GameSession();
-		LevelManager.Instance.GetLevel(1).Stars = 3;
-		LevelManager.Instance.GetLevel(1).BestScore = 120;
-		LevelManager.Instance.GetLevel(2).IsOpen = true;
-		if (prefs != null) prefs();
-		PlayerPrefs.Save();
-		GameSession session = new GameSession(first.DataFolder);
+		GameSession session = GameSession.Restarted(2, 1, () =>
+		{
+			LevelManager.Instance.GetLevel(1).BestScore = 120;
+			if (prefs != null) prefs();
+		});
 		CloseWindows(session);
 		return session;
 	}

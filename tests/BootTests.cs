@@ -27,20 +27,10 @@ public class BootTests
 		Assert.Contains("uiSteps/text='20'", look);
 	}
 
-	/// <summary>A player whose level 2 is open (as the map opens it after level 1) starts on the map.</summary>
-	static GameSession PlayerWithLevelTwoOpen()
-	{
-		string folder = new GameSession().DataFolder;
-		LevelManager.Instance.GetLevel(1).Stars = 3;
-		LevelManager.Instance.GetLevel(2).IsOpen = true;
-		PlayerPrefs.Save();
-		return new GameSession(folder);
-	}
-
 	[Fact]
 	public void SecondStartWithLevelTwoOpenOpensTheMap()
 	{
-		GameSession session = PlayerWithLevelTwoOpen();
+		GameSession session = GameSession.Restarted(2, 1);
 		Assert.DoesNotContain("Signing in", session.BootOutput);
 		Assert.Contains("scenes: MainScene+MapScene", session.BootOutput);
 		Assert.Contains("map levels (# locked, * stars): 1*** 2 3#", session.BootOutput);
@@ -49,7 +39,7 @@ public class BootTests
 	[Fact]
 	public void StartWithASavedGameResumesIt()
 	{
-		GameSession session = PlayerWithLevelTwoOpen();
+		GameSession session = GameSession.Restarted(2, 1);
 		session.Run("tap OnClickCloseButton", "tap MapLevel 2", "tap OnClickPlayButton", "wait 5", "touch 3,3", "wait 5");
 		Assert.Contains("uiSteps/text='14'", session.Run("swipe 1,4 2,4 3,4"));
 

@@ -14,19 +14,12 @@ public class EconomyTests
 	/// </summary>
 	static GameSession Map(int level, Action setup = null)
 	{
-		var first = new GameSession();
-		LevelManager levels = SingletonResources<LevelManager>.Instance;
-		for (int i = 1; i <= level; i++) {
-			levels.GetLevel(i).IsOpen = true;
-			levels.GetLevel(i).Stars = i < level ? 3 : 0;
-		}
-		levels.CurrLevelIndex = level;
-		DailyQuestWindow.isShowDailyQuest = true;
-		StarterPackWindow.isShowStarterPack = true;
-		RateWindow.isShowRateApp = true;
-		setup?.Invoke();
-		PlayerPrefs.Save();
-		return new GameSession(first.DataFolder);
+		return GameSession.Restarted(level, level, () => {
+			DailyQuestWindow.isShowDailyQuest = true;
+			StarterPackWindow.isShowStarterPack = true;
+			RateWindow.isShowRateApp = true;
+			setup?.Invoke();
+		});
 	}
 
 	static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Host;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,24 @@ public class GameSession
 		DataFolder = dataFolder ?? NewFolder();
 		Environment.SetEnvironmentVariable("GAME_DATA", DataFolder);
 		BootOutput = Host.Start();
+	}
+
+	/// <summary>
+	/// A player whose levels 1..lastOpen are open, the earlier ones won with three stars, at level current,
+	/// started again on the map (setup changes more of the saved state before that).
+	/// </summary>
+	public static GameSession Restarted(int lastOpen, int current, Action setup = null)
+	{
+		string folder = new GameSession().DataFolder;
+		for (int i = 1; i <= lastOpen; i++)
+		{
+			LevelManager.Instance.GetLevel(i).IsOpen = true;
+			LevelManager.Instance.GetLevel(i).Stars = i < lastOpen ? 3 : 0;
+		}
+		LevelManager.Instance.CurrLevelIndex = current;
+		setup?.Invoke();
+		PlayerPrefs.Save();
+		return new GameSession(folder);
 	}
 
 	public string Run(params string[] commands)

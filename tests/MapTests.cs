@@ -14,19 +14,13 @@ public class MapTests
 	/// </summary>
 	static GameSession OnMap(int lastOpen, int curr, Action setup = null)
 	{
-		GameSession first = new GameSession();
-		for (int i = 1; i <= lastOpen; i++)
+		return GameSession.Restarted(lastOpen, curr, () =>
 		{
-			Levels.GetLevel(i).IsOpen = true;
-			Levels.GetLevel(i).Stars = i < lastOpen ? 3 : 0;
-		}
-		Levels.CurrLevelIndex = curr;
-		DailyQuestManager.CurrDailyQuest = null;
-		Player.IsPurchasedStarterPack = true;
-		Player.IsRateApp = true;
-		setup?.Invoke();
-		PlayerPrefs.Save();
-		return new GameSession(first.DataFolder);
+			DailyQuestManager.CurrDailyQuest = null;
+			Player.IsPurchasedStarterPack = true;
+			Player.IsRateApp = true;
+			setup?.Invoke();
+		});
 	}
 
 	static T Field<T>(object o, string name)

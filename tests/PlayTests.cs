@@ -13,12 +13,7 @@ public class PlayTests
 	/// <summary>Levels 1..index open, the program started again: on the map, that level, Play.</summary>
 	static GameSession Level(int index)
 	{
-		GameSession session = new GameSession();
-		for (int i = 1; i <= index; i++)
-			LevelManager.Instance.GetLevel(i).IsOpen = true;
-		LevelManager.Instance.CurrLevelIndex = index;
-		PlayerPrefs.Save();
-		session = new GameSession(session.DataFolder);
+		GameSession session = GameSession.Restarted(index, index);
 		session.Run("tap OnClickCloseButton", "tap OnClickCancelButton", "tap MapLevel " + index, "tap OnClickPlayButton");
 		return session;
 	}

@@ -6,12 +6,7 @@ public class TutorialTests
 	/// <summary>A player whose levels up to n are open, started again and playing level n from the map.</summary>
 	static GameSession AtLevel(int n)
 	{
-		string folder = new GameSession().DataFolder;
-		for (int i = 1; i <= n; i++)
-			LevelManager.Instance.GetLevel(i).IsOpen = true;
-		LevelManager.Instance.CurrLevelIndex = n;
-		PlayerPrefs.Save();
-		GameSession session = new GameSession(folder);
+		GameSession session = GameSession.Restarted(n, n);
 		session.Run("tap OnClickCloseButton", "tap MapLevel " + n, "tap OnClickPlayButton");
 		return session;
 	}
