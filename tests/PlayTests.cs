@@ -103,6 +103,17 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ACompletedTaskBelowOneStarIsALoss()
+	{
+		GameSession s = Level(7);
+		Level level = (Level)typeof(GameController).GetField("level", Any).GetValue(Game);
+		level.scoreOneStar = level.scoreTwoStar = level.scoreThreeStar = 10000;
+		s.Run("swipe 0,1 1,1 2,1", "swipe 4,2 5,2 6,2", "swipe 0,3 1,3 2,3 3,4", "wait 40");
+		Assert.Contains("window: LossWindow", s.Look());
+		Assert.Equal(0, LevelManager.Instance.GetLevel(7).Stars);
+	}
+
+	[Fact]
 	public void AWinPaysStepsStarsEnergyAndGift()
 	{
 		GameSession s = Level(10);
