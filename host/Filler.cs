@@ -27,7 +27,7 @@ namespace Host
 			["bonusSprites"] = 3, ["animatorControllers"] = 3, ["battarySprites"] = 5, ["gradients"] = 2,
 			["UiTask.sprites"] = 12, ["PrizeWindow.sprites"] = 11, ["boostSprites"] = 4, ["headerSprites"] = 5,
 			["LevelWindow.starImages"] = 3, ["RateWindow.starImages"] = 5, ["uiBoosts"] = 4, ["manGameObjects"] = 4,
-			["energyImages"] = 3, ["uiStars"] = 3, ["scoreLineFactors"] = 3, ["bgSprites"] = 1, ["uiLevelFriends"] = 3, ["starGameObjects"] = 3, ["chipPrefabs"] = (int)E_ChipType.Count,
+			["energyImages"] = 3, ["uiStars"] = 3, ["bgSprites"] = 1, ["uiLevelFriends"] = 3, ["starGameObjects"] = 3, ["chipPrefabs"] = (int)E_ChipType.Count,
 		};
 
 		/// <summary>Primitive values by "Class.field" or "field"; other primitives keep their defaults.</summary>

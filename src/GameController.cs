@@ -881,7 +881,7 @@ public class GameController : MonoBehaviour {
 
 		for (int i = 0; i < findWord.Value.Count; i++) {
 			LetterChipObject LetterChipObjekt = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
-			if (LetterChipObjekt != null && LetterChipObjekt.ChipStatus == E_ChipStatus.Normal)
+			if (LetterChipObjekt.ChipStatus == E_ChipStatus.Normal)
 				LetterChipObjekt.ChipStatus = E_ChipStatus.Normal;
 		}
 

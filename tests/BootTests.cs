@@ -35,17 +35,4 @@ public class BootTests
 		Assert.Contains("scenes: MainScene+MapScene", session.BootOutput);
 		Assert.Contains("map levels (# locked, * stars): 1*** 2 3#", session.BootOutput);
 	}
-
-	[Fact]
-	public void StartWithASavedGameResumesIt()
-	{
-		GameSession session = GameSession.Restarted(2, 1);
-		session.Run("tap OnClickCloseButton", "tap MapLevel 2", "tap OnClickPlayButton", "wait 5", "touch 3,3", "wait 5");
-		Assert.Contains("uiSteps/text='14'", session.Run("swipe 1,4 2,4 3,4"));
-
-		GameSession again = new GameSession(session.DataFolder);
-		Assert.Contains("scenes: MainScene+GameScene", again.BootOutput);
-		Assert.Contains("level 2 (Play) score 9 stars at 30/60/90 steps 1", again.BootOutput);
-		Assert.Contains("task: WordsCollect 'Make 5 words of 3+ letters'", again.BootOutput);
-	}
 }

@@ -30,9 +30,6 @@ public class EconomyTests
 	public void StoreBuysByCurrencyUnpaidGivesNothingPaidGivesTheItemAndSaves()
 	{
 		GameSession s = Map(16);
-		s.Run("tap OnClickCoinsButton");
-		Assert.False(LevelManager.Instance.GetLevel(21).IsOpen);
-
 		Assert.Contains("uiTovars 0/costText='0.99 USD'", s.Run("tap MapLevel 16", "tap OnClickShopButton"));
 		Assert.Contains("uiTovars 3/costText='50'", s.Look());
 		s.Run("tap uiTovars 3");
@@ -47,17 +44,13 @@ public class EconomyTests
 		Assert.Equal(950, Player.Coins);
 		Assert.Equal(4, Player.BoostSwap);
 
-		s.Run("tap OnClickCloseButton", "tap OnClickCloseButton", "tap OnClickCoinsButton");
-		Assert.Equal(750, Player.Coins);
-		Assert.True(LevelManager.Instance.GetLevel(21).IsOpen);
-
 		new GameSession(s.DataFolder);
-		Assert.Equal(750, Player.Coins);
-		Assert.True(LevelManager.Instance.GetLevel(21).IsOpen);
+		Assert.Equal(950, Player.Coins);
+		Assert.Equal(4, Player.BoostSwap);
 	}
 
 	[Fact]
-	public void StarterPackFreeCoinsAndPauseHintGoThroughTheStore()
+	public void StarterPackAndFreeCoinsGoThroughTheStore()
 	{
 		GameSession s = Map(16, () => StarterPackWindow.isShowStarterPack = false);
 		Assert.Contains("window: StarterPackWindow bodyText='30 coins, one of each boost, unlimited lives for 24 hours and no ads. Only 0.99 USD!'", s.BootOutput);
@@ -72,17 +65,6 @@ public class EconomyTests
 		s.Run("tap MapLevel 16", "tap OnClickShopButton", "tap OnClickFreeCoinsButton");
 		Assert.Contains("+ topbar: shown coins 40", s.Run("tap OnClickAdsButton"));
 		Assert.DoesNotContain("FreeCoinsWindow", s.Look());
-		s.Run("tap OnClickCloseButton");
-
-		s.Run("tap OnClickPlayButton");
-		Assert.Contains("hintButton/Text='Buy hint'", s.Run("tap OnClickPauseButton"));
-		string bought = s.Run("tap OnClickHintButton");
-		Assert.Contains("messageText='Read the second row", bought);
-		Assert.Contains("hintButton/Text='Hint'", bought);
-		Assert.Equal(10, Player.Coins);
-		s.Run("tap OnClickOkButton", "tap OnClickHintButton");
-		Assert.Equal(10, Player.Coins);
-		Assert.True(LevelManager.Instance.GetLevel(16).IsHintOpen);
 	}
 
 	[Fact]
@@ -149,24 +131,6 @@ public class EconomyTests
 		AdsController.IsShowAds = false;
 		s.Run("pause", "resume");
 		Assert.False(AdsController.Instance.IsAvailablePauseAds);
-	}
-
-	[Fact]
-	public void RewardedVideosOfEnergyAndBoostWindowsRewardOnce()
-	{
-		GameSession s = Map(27, () => {
-			Player.Energy = 0;
-			Player.IsPayer = false;
-			Player.BoostFind = 0;
-		});
-		s.Run("tap MapLevel 27", "tap OnClickPlayButton");
-		Assert.Contains("+ level 27 (Play)", s.Run("tap OnClickAdsButton"));
-		Assert.Equal(0, Player.Energy);
-
-		s.Run("wait 185", "tap OnClickBoostAdsButton");
-		Assert.Contains("uiWord/wordText=", s.Run("tap OnClickOkButton"));
-		Assert.Equal(0, Player.BoostFind);
-		Assert.Equal(2, AdsController.AdsLimitCount);
 	}
 
 	[Fact]

@@ -88,22 +88,6 @@ public class MapTests
 	}
 
 	[Fact]
-	public void WinningOpensTheNextLevelAndTheMapShowsTheLevelGiftOnce()
-	{
-		GameSession session = OnMap(10, 10);
-		session.Run("tap MapLevel 10", "tap OnClickPlayButton", "swipe 1,1 2,1 3,1 4,1", "swipe 2,3 3,3 4,3 5,3", "wait 30");
-		Assert.Contains("window: WinWindow", session.Look());
-
-		string map = session.Run("tap OnClickMapButton");
-		Assert.Contains("+ window: PrizeWindow", map);
-		Assert.Contains(" 10*** 11 12# ", map);
-		Assert.Equal(2, Player.BoostSwap);
-		Assert.Contains("- window: PrizeWindow", session.Run("tap OnClickExitButton"));
-
-		Assert.DoesNotContain("window:", new GameSession(session.DataFolder).Look());
-	}
-
-	[Fact]
 	public void MapStartShowsTheDailyQuestThenTheStarterPackThenTheRateOfferAndItsButtonsWork()
 	{
 		DailyQuestWindow.isShowDailyQuest = StarterPackWindow.isShowStarterPack = RateWindow.isShowRateApp = false;

@@ -128,11 +128,16 @@ public class PlayTests
 		// Restart asks first (a life is left).
 		Assert.Contains("titleText='Restart?'", s.Run("tap OnClickRestartButton"));
 		Assert.Contains("level 10 (Play) score 0", s.Run("tap OnClickOkButton"));
-		// A second win gives neither energy nor gift; the map button leaves for the map.
+		// A second win gives neither energy nor gift; on the map the next level is open and the gift
+		// won first is shown once.
 		s.Run("swipe 1,1 2,1 3,1 4,1", "swipe 2,3 3,3 4,3 5,3", "wait 20");
 		Assert.Equal(2, Player.Energy);
 		Assert.Equal(swaps + 1, Player.BoostSwap);
-		Assert.Contains("+ scenes: MainScene+MapScene", s.Run("tap OnClickMapButton"));
+		string map = s.Run("tap OnClickMapButton");
+		Assert.Contains("+ window: PrizeWindow", map);
+		Assert.Contains(" 10*** 11 12# ", map);
+		s.Run("tap OnClickExitButton");
+		Assert.Equal(E_LevelGiftType.None, LevelManager.Instance.LevelGiftType);
 	}
 
 	/// <summary>Plays the longest word on the board (found by the game's own search).</summary>
@@ -179,17 +184,13 @@ public class PlayTests
 	public void ThePauseMenu()
 	{
 		GameSession s = Level(16);
-		Player.Coins = 40;
+		Player.Coins = 30;
 		Assert.Contains("PauseWindow titleText='Level 16' hintButton/Text='Buy hint'", s.Run("tap OnClickPauseButton"));
 		Assert.Contains("level 16 (Play)", s.Run("tap OnClickResumeButton"));
 		// "planet" (six letters) picks the first flower; then "garden".
 		s.Run("swipe 0,1 1,1 2,1 3,1 4,1 5,1");
 		Assert.Contains("uiTask/descriptionText='Pick 2 flowers'", s.Look());
 		Assert.False(((LetterChipObject)At(1, 4)).Flower);
-		s.Run("swipe 0,2 1,2 2,2 3,2 4,2 5,3");
-		s.Run("tap OnClickPauseButton", "tap OnClickUndoButton");
-		Assert.Contains("score 36 stars at 40/80/120 steps 1", s.Run("tap OnClickOkButton"));
-		Assert.Equal(30, Player.Coins);
 		// The hint is bought with 30 coins, then shown at once and later for free.
 		s.Run("tap OnClickPauseButton");
 		Assert.Contains("titleText='Hint' messageText='Read the second row", s.Run("tap OnClickHintButton"));

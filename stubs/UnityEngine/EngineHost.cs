@@ -39,11 +39,6 @@ namespace UnityEngine
         /// <summary>Runs one frame (1/60 s of game time).</summary>
         public static void Step() => Engine.Step();
 
-        public static void Step(int frames)
-        {
-            for (int i = 0; i < frames; i++) Engine.Step();
-        }
-
         /// <summary>The pointer (mouse button 0 and one touch) for the next frame; calls queue up one frame each.</summary>
         public static void SetPointer(bool down, Vector2 screenPosition) => Input.SetPointer(down, screenPosition);
 

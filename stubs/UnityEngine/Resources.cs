@@ -87,8 +87,7 @@ namespace UnityEngine
         internal static void ClearCache() => cache.Clear();
 
         /// <summary>
-        /// Loads from $GAME_ASSETS/Resources: a TextAsset from path.txt/.bytes/.json; a ScriptableObject from path.json
-        /// (its fields); a clip/sprite/texture placeholder when some file path.* exists (the same asset on later loads);
+        /// Loads from $GAME_ASSETS/Resources: a TextAsset from path.txt/.bytes/.json; a clip/sprite/texture placeholder when some file path.* exists (the same asset on later loads);
         /// a GameObject, or a Component of it, from the host's prefab registry. Null when missing.
         /// </summary>
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -115,15 +114,6 @@ namespace UnityEngine
                     if (file != null) return new TextAsset(File.ReadAllBytes(file), assetName);
                 }
                 return null;
-            }
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                string json = FindFile(path, ".json");
-                if (json == null || type.IsAbstract) return null;
-                var so = (ScriptableObject)Activator.CreateInstance(type, true);
-                so.name = assetName;
-                JsonFields.Fill(so, File.ReadAllText(json));
-                return so;
             }
             if (AssetPaths.FindResourceFiles(path).Count == 0) return null;
             return AssetFactory.Placeholder(assetName, type);

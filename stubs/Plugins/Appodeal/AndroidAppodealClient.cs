@@ -75,7 +75,6 @@ namespace AppodealAds.Unity.Android
 				case Appodeal.INTERSTITIAL: return "INTERSTITIAL";
 				case Appodeal.BANNER: return "BANNER";
 				case Appodeal.BANNER_BOTTOM: return "BANNER_BOTTOM";
-				case Appodeal.BANNER_TOP: return "BANNER_TOP";
 				case Appodeal.REWARDED_VIDEO: return "REWARDED_VIDEO";
 				case Appodeal.NON_SKIPPABLE_VIDEO: return "NON_SKIPPABLE_VIDEO";
 				default: return adTypes.ToString();

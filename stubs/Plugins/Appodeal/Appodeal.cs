@@ -8,7 +8,6 @@ namespace AppodealAds.Unity.Api
 		public const int INTERSTITIAL = 1;
 		public const int BANNER = 4;
 		public const int BANNER_BOTTOM = 8;
-		public const int BANNER_TOP = 16;
 		public const int REWARDED_VIDEO = 128;
 		public const int NON_SKIPPABLE_VIDEO = 256;
 
