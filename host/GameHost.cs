@@ -172,18 +172,21 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Runs frames until the game is idle: at least minSeconds of game time, then until no web request or
-		/// async operation is pending; at most MaxSettleSeconds of game time and MaxRealSeconds of real time.
+		/// Runs frames until the game is idle: no web request or async operation pending and at least minSeconds
+		/// of game time since the last one ended (so what a slow reply starts, e.g. a scene change, runs as after
+		/// a quick one); at most MaxSettleSeconds of game time and MaxRealSeconds of real time.
 		/// While a request is pending frames are spaced in real time so the game's own time-outs stay fair.
 		/// </summary>
 		void Settle(float minSeconds)
 		{
 			var watch = Stopwatch.StartNew();
 			int min = (int)(minSeconds * FramesPerSecond), max = (int)(Math.Max(minSeconds, MaxSettleSeconds) * FramesPerSecond);
-			for (int frame = 0; frame < max && watch.Elapsed.TotalSeconds < MaxRealSeconds; frame++) {
+			for (int frame = 0, idleFrom = 0; frame < max && watch.Elapsed.TotalSeconds < MaxRealSeconds; frame++) {
 				StepFrame();
 				bool busy = EngineHost.IsBusy;
-				if (frame + 1 >= min && !busy)
+				if (busy)
+					idleFrom = frame + 1;
+				if (frame + 1 - idleFrom >= min && !busy)
 					break;
 				if (busy)
 					System.Threading.Thread.Sleep(2);

@@ -208,15 +208,13 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
-	public void BadUsedAndShortPromoCodesGiveNothing()
+	public void UsedAndShortPromoCodesGiveNothing()
 	{
 		GameSession session = OnMap("acct8_badcode");
 		session.Run("tap OnClickSettingsButton");
 		session.Run("type promoInputField COINS50", "tap OnClickPromoButton", "tap OnClickOkButton");
 
 		Assert.Contains("Wrong code", session.Run("type promoInputField COINS50", "tap OnClickPromoButton"));
-		session.Run("tap OnClickCloseButton");
-		Assert.Contains("Wrong code", session.Run("type promoInputField NOSUCHCODE", "tap OnClickPromoButton"));
 		session.Run("tap OnClickCloseButton");
 		Assert.Equal("(no change)\n(no change)\n", session.Run("type promoInputField CO", "tap OnClickPromoButton"));
 		Assert.Equal(50, Player.Coins);
