@@ -25,7 +25,7 @@ namespace Host
 			["letterRussianSprites"] = 32, ["letterEnglishSprites"] = 26, ["letterLimitSprites"] = 3,
 			["freezeDegreeSprites"] = 4, ["lockedSprite"] = 4, ["layerSpriteRenderers"] = 5, ["layerGameObjects"] = 5,
 			["bonusSprites"] = 3, ["animatorControllers"] = 3, ["battarySprites"] = 5, ["gradients"] = 2,
-			["UiTask.sprites"] = 12, ["PrizeWindow.sprites"] = 11, ["boostSprites"] = 4, ["headerSprites"] = 5,
+			["UiTask.sprites"] = 10, ["PrizeWindow.sprites"] = 11, ["boostSprites"] = 4, ["headerSprites"] = 5,
 			["LevelWindow.starImages"] = 3, ["RateWindow.starImages"] = 5, ["uiBoosts"] = 4, ["manGameObjects"] = 4,
 			["energyImages"] = 3, ["uiStars"] = 3, ["bgSprites"] = 1, ["uiLevelFriends"] = 3, ["starGameObjects"] = 3, ["chipPrefabs"] = (int)E_ChipType.Count,
 		};

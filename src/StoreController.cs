@@ -44,14 +44,6 @@ public class StoreController : SingletonResources<StoreController>
         UpdateDisplayPrices();
     }
 
-    private void OnDestroy()
-    {
-        PurchaseHandler.onInitialized -= OnInitialized;
-        PurchaseHandler.onInitializeFailed -= OnInitializeFailed;
-        PurchaseHandler.onPurchaseComplete -= OnPurchaseComplete;
-        PurchaseHandler.onPurchaseFailed -= OnPurchaseFailed;
-    }
-
     /// <summary>
     /// Registers the real-money items with the store. Does nothing while an initialization runs
     /// or after one succeeded. Ends in PurchaseHandler.onInitialized or onInitializeFailed.

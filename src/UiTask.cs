@@ -18,7 +18,7 @@ public class UiTask : BaseMonoBehaviour
 	{
 		this.levelTask = levelTask;
 
-		// Sprite indices are fixed by this switch, so the sprites array needs at least 12 entries
+		// Sprite indices are fixed by this switch, so the sprites array needs at least 10 entries
 		// in this order.
 		switch (levelTask.TaskType)
 		{
@@ -51,12 +51,6 @@ public class UiTask : BaseMonoBehaviour
 				break;
 			case E_LevelTaskType.ParasitesRemove:
 				taskImage.sprite = sprites[9];
-				break;
-			case E_LevelTaskType.BatteriesCharge:
-				taskImage.sprite = sprites[10];
-				break;
-			case E_LevelTaskType.FlowersRemove:
-				taskImage.sprite = sprites[11];
 				break;
 			// A phrase task returns early, so the image resize and description text below are
 			// skipped for it.

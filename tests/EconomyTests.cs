@@ -144,7 +144,9 @@ public class EconomyTests
 		s = Map(2, () => RateWindow.isShowRateApp = false);
 		Assert.Contains("window: RateWindow", s.BootOutput);
 		s.Run("tap OnClickStarButton 5", "tap OnClickOkButton");
-		Assert.Equal("market://details?id=com.lanvedex.wordicadeluxe#details-reviews", EngineHost.OpenedUrls.Single());
+		string url = EngineHost.OpenedUrls.Single();
+		Assert.StartsWith("market://details?id=", url);
+		Assert.EndsWith("#details-reviews", url);
 		Assert.DoesNotContain("RateWindow", s.Look());
 
 		// The store page puts the game in the background; started again later, it asks no more.

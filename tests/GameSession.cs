@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,9 @@ public class GameSession
 		Environment.SetEnvironmentVariable("GAME_HOSTS", "https://game-api.example=" + server + ";https://assets.example=" + server);
 		DataFolder = dataFolder ?? NewFolder();
 		Environment.SetEnvironmentVariable("GAME_DATA", DataFolder);
+		// A new start is a new process: the last run's store listeners are gone with it.
+		foreach (FieldInfo field in typeof(PurchaseHandler).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			field.SetValue(null, null);
 		BootOutput = Host.Start();
 	}
 

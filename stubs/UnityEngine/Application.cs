@@ -51,10 +51,9 @@ namespace UnityEngine
 
         public static string version => "1.0";
 
-        public static string productName => "Wordica";
+        public static string productName => "Word puzzle";
 
-        /// <summary>The store id the game's own rate link names.</summary>
-        public static string identifier => "com.lanvedex.wordicadeluxe";
+        public static string identifier => "com.example.wordpuzzle";
 
         public static int targetFrameRate { get; set; } = -1;
 

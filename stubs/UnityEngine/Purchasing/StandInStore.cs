@@ -1,7 +1,6 @@
 // Stand-in for the store behind Unity IAP: every purchase answers unpaid unless a test has asked for one paid answer.
 using System;
 using System.Linq;
-using System.Threading;
 
 namespace UnityEngine.Purchasing
 {
@@ -10,7 +9,7 @@ namespace UnityEngine.Purchasing
         // Every product shows this price text; there is no store to ask for real prices.
         private const string PriceString = "0.99 USD";
 
-        private static int s_AnswerNextPaid;
+        private static bool s_AnswerNextPaid;
 
         private readonly IStoreListener m_Listener;
 
@@ -24,7 +23,7 @@ namespace UnityEngine.Purchasing
 
         internal static void AnswerNextPurchasePaid()
         {
-            Interlocked.Exchange(ref s_AnswerNextPaid, 1);
+            s_AnswerNextPaid = true;
         }
 
         internal static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -45,14 +44,9 @@ namespace UnityEngine.Purchasing
         // Answers at once, inside this call.
         public void InitiatePurchase(Product product)
         {
-            if (product == null)
+            if (s_AnswerNextPaid)
             {
-                Debug.LogWarning("Trying to purchase null Product");
-                return;
-            }
-
-            if (Interlocked.Exchange(ref s_AnswerNextPaid, 0) == 1)
-            {
+                s_AnswerNextPaid = false;
                 string transactionId = Guid.NewGuid().ToString("N");
                 product.transactionID = transactionId;
                 product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + transactionId + "\",\"Payload\":\"\"}";
