@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,7 @@ public class AccountTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("FB_USER", null);
 		Environment.SetEnvironmentVariable("FB_INVITE_IDS", null);
+		Environment.SetEnvironmentVariable("GAME_SERVER_TOKEN_LIFETIME", null);
 	}
 
 	/// <summary>A player past level 1 (level 2 open, as the game's own prefs say), started again onto the map with its start windows closed.</summary>
@@ -143,14 +145,22 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
-	public void AnAuthErrorFromTheFriendsCallOffersTheReLogIn()
+	public void AnExpiredTokenAsksForANewSignInWhoseTokenTheServerTakesAgain()
 	{
-		GameSession session = LoggedIn("acct8_auth");
-		Player.SessionKey = "unknown";
-		PlayerPrefs.Save();
+		LoggedIn("acct13_friend");
+		GameSession session = LoggedIn("acct13_expired");
+		string token = Player.AccessToken;
+		Environment.SetEnvironmentVariable("GAME_SERVER_TOKEN_LIFETIME", "3");
+		Thread.Sleep(3100);
 
 		session = new GameSession(session.DataFolder);
 		Assert.Contains("Please sign in again", session.Look());
+		session.Run("tap OnClickOkButton");
+		Assert.Equal(token, Player.AccessToken);
+
+		session = new GameSession(session.DataFolder);
+		Assert.DoesNotContain("Please sign in again", session.Look());
+		Assert.NotEmpty(Field<List<UiMapFriend>>(UnityEngine.Object.FindObjectOfType<MapController>(), "uiMapFriends"));
 	}
 
 	[Fact]

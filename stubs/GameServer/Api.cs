@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -37,6 +38,8 @@ public class Account
 	public string SocialType { get; set; }
 	public string SocialUserId { get; set; }
 	public string AccessToken { get; set; }
+	/// <summary>When AccessToken was stored (UTC); the token expires TokenLifetime after it.</summary>
+	public DateTime AccessTokenDate { get; set; }
 	public string Name { get; set; }
 	public string PhotoUrl { get; set; }
 	public SortedDictionary<int, LevelResult> Levels { get; set; } = new SortedDictionary<int, LevelResult>();
@@ -68,6 +71,16 @@ public class Api
 		DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
 		Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
 	};
+
+	/// <summary>GAME_SERVER_TOKEN_LIFETIME (seconds, read at each call), else 60 days.</summary>
+	private static TimeSpan TokenLifetime
+	{
+		get
+		{
+			string setting = Environment.GetEnvironmentVariable("GAME_SERVER_TOKEN_LIFETIME");
+			return TimeSpan.FromSeconds(string.IsNullOrEmpty(setting) ? 60 * 24 * 3600 : double.Parse(setting, CultureInfo.InvariantCulture));
+		}
+	}
 
 	private readonly string stateFile;
 	private readonly Dictionary<string, int> codes;
@@ -120,6 +133,9 @@ public class Api
 			if (!IsKnown(cmd)) return Error(UNKNOWN_CMD, "unknown cmd: " + cmd);
 			return Error(AUTH_ERROR, "unknown session_key");
 		}
+		// An expired social token: every call but the one that stores a new token asks for a new sign-in.
+		if (me.AccessToken != null && cmd != "users.setAccessToken" && DateTime.UtcNow - me.AccessTokenDate > TokenLifetime)
+			return Error(AUTH_ERROR, "access_token expired");
 
 		switch (cmd)
 		{
@@ -156,6 +172,7 @@ public class Api
 			case "users.setAccessToken":
 				if (string.IsNullOrEmpty(form["access_token"])) return Error(BAD_FIELD, "access_token is missing");
 				me.AccessToken = form["access_token"];
+				me.AccessTokenDate = DateTime.UtcNow;
 				Save();
 				return Reply(new Dictionary<string, object>());
 			default: return Error(UNKNOWN_CMD, "unknown cmd: " + cmd);
@@ -187,6 +204,7 @@ public class Api
 			account.SocialType = socialType;
 			account.SocialUserId = socialType.ToLowerInvariant() + account.Id;
 			account.AccessToken = token;
+			account.AccessTokenDate = DateTime.UtcNow;
 			Save();
 		}
 		return Reply(UserData(account));

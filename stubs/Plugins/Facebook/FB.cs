@@ -4,9 +4,11 @@
 //                  Log-in makes AccessToken { TokenString = "fbtoken:fb_" + FB_USER },
 //                  e.g. "fbtoken:fb_fbuser1"; the server stand-in can read the user from the token.
 //   FB_INVITE_IDS  comma-separated user ids that AppRequest reports as invited (none by default).
-// Init always succeeds; LogOut clears the token. The token lives in memory only. Callbacks run synchronously.
+// Init always succeeds. The token is kept across starts, as the SDK keeps it, in fb_token.txt in the data folder
+// (Application.persistentDataPath); LogOut deletes it. Callbacks run synchronously.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -36,7 +38,20 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		public static AccessToken CurrentAccessToken { get; internal set; }
+		private static string FilePath
+		{
+			get { return Path.Combine(Application.persistentDataPath, "fb_token.txt"); }
+		}
+
+		public static AccessToken CurrentAccessToken
+		{
+			get { return File.Exists(FilePath) ? new AccessToken(File.ReadAllText(FilePath)) : null; }
+			internal set
+			{
+				if (value == null) File.Delete(FilePath);
+				else File.WriteAllText(FilePath, value.TokenString);
+			}
+		}
 
 		public string TokenString { get; private set; }
 
@@ -95,7 +110,7 @@ namespace Facebook.Unity
 		{
 			public static void RefreshCurrentAccessToken(FacebookDelegate<IAccessTokenRefreshResult> callback = null)
 			{
-				// The stand-in's token does not expire: a signed-in user keeps the same token.
+				// Hands back the signed-in user's token (AccessToken.CurrentAccessToken), the same string as at log-in.
 				if (callback != null) callback(new Result());
 			}
 		}
