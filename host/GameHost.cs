@@ -219,6 +219,7 @@ namespace Host
 			pointerTrace.Clear();
 			string result = "";
 			flown.Clear();
+			int adsBefore = AppodealAds.Unity.Android.AndroidAppodealClient.Shown.Count;
 			string logs = Captured(() => {
 				try {
 					result = Do(verb, words.Skip(1).ToArray(), command.Trim());
@@ -229,7 +230,8 @@ namespace Host
 			});
 			string after = Look();
 			string flew = flown.Count == 0 ? "" : "flew:" + string.Concat(flown.Select(t => " '" + t + "'")) + "\n";
-			return result + logs + TakeLog() + flew + Traced(before, after) + Diff(before, after);
+			string ads = string.Concat(AppodealAds.Unity.Android.AndroidAppodealClient.Shown.Skip(adsBefore).Select(a => "ad: " + a + "\n"));
+			return result + logs + TakeLog() + flew + ads + Traced(before, after) + Diff(before, after);
 		}
 
 		string Do(string verb, string[] args, string line)
@@ -481,6 +483,9 @@ namespace Host
 			if (fog != null && fog.gameObject.activeInHierarchy)
 				s.Append("map fog:").Append(string.Concat(fog.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.EndsWith("GameObject")).Select(t => t.name.Replace("GameObject", ""))
 					.Select(b => " " + b + "=" + fog.transform.Cast<Transform>().FirstOrDefault(t => t.name == b + "Image")?.GetComponent<Image>()?.sprite?.name))).Append('\n');
+			var map = nodes.Count > 0 ? FindComponent<MapController>() : null;
+			if (map != null)
+				LookMapFriends(map, nodes, s);
 			var hudRoots = AllObjects().Where(g => g.transform.parent == null && g.GetComponent<WindowManager>() == null).ToList();
 			string hud = string.Concat(hudRoots.Select(r => Texts(r.transform, bar)));
 			if (hud.Length > 0)
@@ -508,6 +513,17 @@ namespace Host
 				s.Append(' ').Append(parent != null && parent != root ? parent.gameObject.name + "/" : "").Append(go.name).Append("='").Append(text.text.Replace("\n", "\\n")).Append('\'');
 			}
 			return s.ToString();
+		}
+
+		/// <summary>The friends' avatars: the names of the friends at the level node an avatar stands by, or the avatars in the fog.</summary>
+		static void LookMapFriends(MapController map, List<MapLevel> nodes, StringBuilder s)
+		{
+			var friends = (List<Friend>)typeof(MapController).GetField("friends", Any).GetValue(map);
+			var spots = AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UiMapFriend>()).Where(f => f != null)
+				.Select(f => nodes.FirstOrDefault(n => (n.transform.position - f.transform.position).magnitude < 50f)?.level.index ?? 0).ToList();
+			if (spots.Count > 0)
+				s.Append("map friends:").Append(string.Join(";", spots.Distinct().Select(i => i == 0 ? " " + spots.Count(x => x == 0) + " in the fog"
+					: " " + string.Join(", ", friends.Where(f => f.currLevelId == i).TakeLast(spots.Count(x => x == i)).Select(f => f.name)) + " at " + i))).Append('\n');
 		}
 
 		static void LookGame(GameController game, StringBuilder s)

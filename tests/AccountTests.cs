@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
@@ -37,11 +36,6 @@ public class AccountTests : IDisposable
 	{
 		for (int i = 0; i < 3 && session.Look().Contains("window: "); i++)
 			session.Run(session.Look().Contains("OnClickCloseButton") ? "tap OnClickCloseButton" : "tap OnClickCancelButton");
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	static GameSession LoggedIn(string fbUser, Action prefs = null)
@@ -131,17 +125,14 @@ public class AccountTests : IDisposable
 			LevelManager.Instance.GetLevel(3).IsOpen = true;
 			LevelManager.Instance.GetLevel(4).IsOpen = true;
 		});
-		string friendName = Player.Name.ToUpper();
+		string friendName = Player.Name;
 
 		GameSession session = LoggedIn("acct8_friends");
-		MapController map = UnityEngine.Object.FindObjectOfType<MapController>();
-		UiWorld world = Field<List<UiWorld>>(map, "uiWorlds").First(w => w.world.index == 1);
-		Vector2 level4 = world.rectTransform.anchoredPosition + world.GetLevelPosition(4);
-		Assert.Contains(Field<List<UiMapFriend>>(map, "uiMapFriends"), f => f.rectTransform.anchoredPosition == level4);
+		Assert.Contains(" " + friendName + " at 4", session.Look());
 
 		string bar = session.Run("tap MapLevel 2");
 		Assert.Contains("scoreText='98765'", bar);
-		Assert.Contains("nameText='" + friendName + "'", bar);
+		Assert.Contains("nameText='" + friendName.ToUpper() + "'", bar);
 	}
 
 	[Fact]
@@ -160,7 +151,7 @@ public class AccountTests : IDisposable
 
 		session = new GameSession(session.DataFolder);
 		Assert.DoesNotContain("Please sign in again", session.Look());
-		Assert.NotEmpty(Field<List<UiMapFriend>>(UnityEngine.Object.FindObjectOfType<MapController>(), "uiMapFriends"));
+		Assert.Contains("map friends: ", session.Look());
 	}
 
 	[Fact]

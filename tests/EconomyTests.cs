@@ -116,21 +116,22 @@ public class EconomyTests
 	[Fact]
 	public void InterstitialsAfterALevelAndOnResumeUnlessAdsAreBoughtOff()
 	{
-		GameSession s = Map(7);
-		s.Run("pause", "resume");
-		Assert.True(AdsController.Instance.IsAvailablePauseAds);
-		s.Run("pause", "resume");
-		Assert.False(AdsController.Instance.IsAvailablePauseAds);
+		GameSession s = Map(7, () => Player.IsEnergyInfinity = true);
+		Assert.DoesNotContain("ad: ", s.Run("pause", "resume"));
+		Assert.Contains("ad: INTERSTITIAL", s.Run("pause", "resume"));
 
+		// The resume arms the pause ad; the level's end shows one and disarms it; then every third end shows one.
 		s.Run("pause", "resume", "tap MapLevel 7", "tap OnClickPlayButton");
-		s.Run(WinLevel7.Split('|'));
+		Assert.Contains("ad: INTERSTITIAL", s.Run(WinLevel7.Split('|')));
 		Assert.Contains("WinWindow", s.Look());
-		Assert.False(AdsController.Instance.IsAvailablePauseAds);
-		Assert.Equal(1, Statistics.ShowAdsLevelCount);
+		Assert.DoesNotContain("ad: ", s.Run("pause", "resume"));
+		string[] replay = ("tap OnClickRestartButton|tap OnClickOkButton|" + WinLevel7).Split('|');
+		Assert.DoesNotContain("ad: ", s.Run(replay) + s.Run(replay));
+		Assert.Contains("ad: INTERSTITIAL", s.Run(replay));
 
 		AdsController.IsShowAds = false;
-		s.Run("pause", "resume");
-		Assert.False(AdsController.Instance.IsAvailablePauseAds);
+		Statistics.ShowAdsLevelCount = 6;
+		Assert.DoesNotContain("ad: ", s.Run(replay) + s.Run("pause", "resume", "pause", "resume"));
 	}
 
 	[Fact]

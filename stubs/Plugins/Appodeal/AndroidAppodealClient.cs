@@ -1,4 +1,5 @@
-// Stand-in for the Appodeal SDK's Android bridge: every ad is loaded; show plays it and calls the registered listener (a video when show has returned).
+// Stand-in for the Appodeal SDK's Android bridge: every ad is loaded; show keeps what it showed and plays a video, calling the registered listener when show has returned.
+using System.Collections.Generic;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
 using UnityEngine;
@@ -7,7 +8,15 @@ namespace AppodealAds.Unity.Android
 {
 	public class AndroidAppodealClient : IAppodealAdsClient
 	{
+		private static readonly List<string> shown = new List<string>();
+
 		private INonSkippableVideoAdListener videoListener;
+
+		/// <summary>The ad types shown, in showing order ("INTERSTITIAL", "REWARDED_VIDEO", ...).</summary>
+		public static IReadOnlyList<string> Shown
+		{
+			get { return shown; }
+		}
 
 		public void initialize(string appKey, int adTypes)
 		{
@@ -22,11 +31,12 @@ namespace AppodealAds.Unity.Android
 		/// <summary>
 		/// A video (rewarded or non-skippable) plays on the next frame, after show has returned (the caller goes on
 		/// meanwhile, as with the SDK's ad screen), and calls the registered video listener: shown, finished, closed(true).
-		/// Interstitials and banners are only logged.
+		/// Every ad shown is kept in Shown.
 		/// </summary>
 		public bool show(int adTypes)
 		{
 			Debug.Log("Appodeal show: " + TypeName(adTypes));
+			shown.Add(TypeName(adTypes));
 
 			if ((adTypes & (Appodeal.REWARDED_VIDEO | Appodeal.NON_SKIPPABLE_VIDEO)) != 0)
 			{
