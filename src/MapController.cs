@@ -369,7 +369,7 @@ public class MapController : MonoBehaviour {
         }
 
         int nextWorldIndex = uiWorlds[uiWorlds.Count-1].world.index + 1;
-        if(nextWorldIndex < SingletonResources<LevelManager>.Instance.GetWorldCount() && !SingletonResources<LevelManager>.Instance.IsOpenWorld(nextWorldIndex)) {
+        if(nextWorldIndex <= SingletonResources<LevelManager>.Instance.GetWorldCount() && !SingletonResources<LevelManager>.Instance.IsOpenWorld(nextWorldIndex)) {
             World nextWorld = uiWorlds[uiWorlds.Count-1].world;
             if(nextWorld.isPaid) {return;}
 

@@ -151,7 +151,7 @@ public class NetworkController : MonoBehaviour
         {
             loadingWindow.Hide(false);
 
-            if (request2.isNetworkError)
+            if (request2.isNetworkError || request2.isHttpError)
             {
                 errorWindow.onClickCloseButton += () => errorWindow.Hide(true);
                 errorWindow.Show(Localization.Instance.Get("W_T_ERROR"), request2.error, false);
@@ -221,7 +221,7 @@ public class NetworkController : MonoBehaviour
         {
             loadingWindow.Hide(false);
 
-            if (request2.isNetworkError)
+            if (request2.isNetworkError || request2.isHttpError)
             {
                 errorWindow.onClickCloseButton += () => errorWindow.Hide(true);
                 errorWindow.Show(Localization.Instance.Get("W_T_ERROR"), request2.error, false);
@@ -319,7 +319,7 @@ public class NetworkController : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Post("https://game-api.example/api.php?cmd=users.setLevels", form);
         StartCoroutine(Request(request, delegate (UnityWebRequest request2)
         {
-            if (request2.isNetworkError) return;
+            if (request2.isNetworkError || request2.isHttpError) return;
 
             Debug.Log("users.setLevels: " + request2.downloadHandler.text);
 
@@ -371,7 +371,7 @@ public class NetworkController : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Post("https://game-api.example/api.php?cmd=users.setResources", form);
         StartCoroutine(Request(request, delegate (UnityWebRequest request2)
         {
-            if (request2.isNetworkError) return;
+            if (request2.isNetworkError || request2.isHttpError) return;
 
             Debug.Log("users.setResources: " + request2.downloadHandler.text);
 
@@ -395,7 +395,7 @@ public class NetworkController : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Post("https://game-api.example/api.php?cmd=users.getMapFriends", form);
         StartCoroutine(Request(request, delegate (UnityWebRequest request2)
         {
-            if (request2.isNetworkError) return;
+            if (request2.isNetworkError || request2.isHttpError) return;
 
             Debug.Log("users.getMapFriends: " + request2.downloadHandler.text);
 
@@ -447,7 +447,7 @@ public class NetworkController : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Post("https://game-api.example/api.php?cmd=users.getLevelFriends", form);
         StartCoroutine(Request(request, delegate (UnityWebRequest request2)
         {
-            if (request2.isNetworkError) return;
+            if (request2.isNetworkError || request2.isHttpError) return;
 
             Debug.Log("users.getLevelFriends: " + request2.downloadHandler.text);
 
@@ -506,7 +506,7 @@ public class NetworkController : MonoBehaviour
         {
             loadingWindow.Hide(false);
 
-            if (request2.isNetworkError)
+            if (request2.isNetworkError || request2.isHttpError)
             {
                 errorWindow.onClickCloseButton += () => errorWindow.Hide(true);
                 errorWindow.Show(Localization.Instance.Get("W_T_ERROR"), request2.error, false);
@@ -645,7 +645,7 @@ public class NetworkController : MonoBehaviour
         {
             loadingWindow.Hide(false);
 
-            if (request2.isNetworkError)
+            if (request2.isNetworkError || request2.isHttpError)
             {
                 errorWindow.onClickCloseButton += () => errorWindow.Hide(true);
                 errorWindow.Show(Localization.Instance.Get("W_T_ERROR"), request2.error, false);
@@ -714,7 +714,7 @@ public class NetworkController : MonoBehaviour
         {
             loadingWindow.Hide(false);
 
-            if (request2.isNetworkError)
+            if (request2.isNetworkError || request2.isHttpError)
             {
                 errorWindow.onClickCloseButton += () => errorWindow.Hide(true);
                 errorWindow.Show(Localization.Instance.Get("W_T_ERROR"), request2.error, false);

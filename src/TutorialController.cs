@@ -70,15 +70,17 @@ public class TutorialController : MonoBehaviour
     }
 
     /// <summary>
-    /// Pauses the game and hides the pointer and click-catcher before starting, so a previous run
-    /// that was cut short leaves no pointer or button visible. StopAllCoroutines must come before
-    /// StartCoroutine, or two tutorial scripts would drive the same pointer and window.
+    /// Pauses the game, hides the pointer (turned back upright) and the click-catcher before
+    /// starting, so a previous run that was cut short leaves no pointer or button visible.
+    /// StopAllCoroutines must come before StartCoroutine, or two tutorial scripts would drive the
+    /// same pointer and window.
     /// </summary>
     public void Restart(int levelIndex)
     {
         gameController.Pause();
 
         pointer.Hide();
+        pointer.transform.eulerAngles = Vector3.zero;
         uiTutorialButton.Hide();
 
         // This stops every coroutine on this component, WaitForAnyKeyDown included, not only the

@@ -18,11 +18,12 @@ public class UiEnergy : MonoBehaviour {
 
 
 	/// <summary>
-	/// The background is reset here to leave either infinity mode. Values of 3 or more are capped
-	/// at 3 and show "100%". Below 3, the timer text is left for the caller.
+	/// The background and the timer text are reset here to leave either infinity mode. Values of 3
+	/// or more are capped at 3 and show "100%". Below 3, the timer's text is left for the caller.
 	/// </summary>
 	public void SetEnergy(int energy, bool animation = true) {
 		bgImage.sprite = bgSprite;
+		timerText.gameObject.SetActive(true);
 
 		if(energy >= 3) {
 			energy = 3;

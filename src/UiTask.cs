@@ -60,6 +60,7 @@ public class UiTask : BaseMonoBehaviour
 				return;
 		}
 		uiPhrase.Hide();
+		descriptionText.gameObject.SetActive(true);
 		Vector2 size = taskImage.sprite.rect.size;
 		// Sizes the image to the sprite's native size in units, e.g. a 128×64 sprite at 100 pixels
 		// per unit gives 1.28×0.64.

@@ -88,11 +88,12 @@ namespace AssetBundles
         /// <returns></returns>
         private string GetAssetBundleVariantName(string assetBundleName)
         {
-            // Any dot means the caller already named a variant. "words" with variant "hd" becomes
-            // "words.hd", and "words.sd" is returned unchanged.
+            // A dot with no variant set means the caller already named one. "words" with variant "hd"
+            // becomes "words.hd", "campaign_2.0" with "hd" becomes "campaign_2.0.hd", and "words.sd" is
+            // returned unchanged.
             string[] abnames = assetBundleName.Split('.');
 
-            if (abnames.Length > 1) {
+            if (abnames.Length > 1 && !assetBundleVariants.ContainsKey(assetBundleName)) {
                 return assetBundleName;
             }
             

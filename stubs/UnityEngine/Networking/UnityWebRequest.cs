@@ -70,6 +70,8 @@ namespace UnityEngine.Networking
 
         public bool isNetworkError => m_IsDone && m_IsNetworkError;
 
+        public bool isHttpError => m_IsDone && ResponseCode >= 400;
+
         public string error => m_IsDone ? m_Error : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
