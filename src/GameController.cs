@@ -236,28 +236,28 @@ public class GameController : MonoBehaviour {
 
 				switch (chipBase.ChipType) {
 				case E_ChipType.Letter:
-					LetterChipBase LetterChipBase = chipBase as LetterChipBase;
+					LetterChipBase letterChipBase = chipBase as LetterChipBase;
 					
-					LetterChipObject LetterChipObjekt = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Letter]).GetComponent<LetterChipObject>();
-					LetterChipObjekt.Initialize();
-					LetterChipObjekt.transform.parent = chipContainer.transform;
-					LetterChipObjekt.transform.localPosition = grid.GetCellLocalPosition(i, j);
-					LetterChipObjekt.LetterLimit = LetterChipBase.letterLimit;
-					LetterChipObjekt.FreezeDegree = LetterChipBase.freezeDegree;
-					LetterChipObjekt.LockedDegree = LetterChipBase.lockedDegree;
-					LetterChipObjekt.Energy = LetterChipBase.energy;
-					LetterChipObjekt.Flower = LetterChipBase.flower;
-					LetterChipObjekt.FlowerIndex = LetterChipBase.flowerIndex;
+					LetterChipObject letterChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Letter]).GetComponent<LetterChipObject>();
+					letterChipObject.Initialize();
+					letterChipObject.transform.parent = chipContainer.transform;
+					letterChipObject.transform.localPosition = grid.GetCellLocalPosition(i, j);
+					letterChipObject.LetterLimit = letterChipBase.letterLimit;
+					letterChipObject.FreezeDegree = letterChipBase.freezeDegree;
+					letterChipObject.LockedDegree = letterChipBase.lockedDegree;
+					letterChipObject.Energy = letterChipBase.energy;
+					letterChipObject.Flower = letterChipBase.flower;
+					letterChipObject.FlowerIndex = letterChipBase.flowerIndex;
 					// A negative letterId asks for a random letter.
-					if (LetterChipBase.letterId < 0)
-						LetterChipObjekt.LetterId = Wordbook.Instance.RandomLetterId();
+					if (letterChipBase.letterId < 0)
+						letterChipObject.LetterId = Wordbook.Instance.RandomLetterId();
 					else
-						LetterChipObjekt.LetterId = LetterChipBase.letterId;
+						letterChipObject.LetterId = letterChipBase.letterId;
 						
-					if (LetterChipObjekt.Flower)
-						flowerChipObjects.Add(LetterChipObjekt);
+					if (letterChipObject.Flower)
+						flowerChipObjects.Add(letterChipObject);
 
-					grid.SetChipObject(LetterChipObjekt, i, j);
+					grid.SetChipObject(letterChipObject, i, j);
 					break;
 				case E_ChipType.Bonus:
 					BonusChipBase bonusChipBase = chipBase as BonusChipBase;
@@ -271,12 +271,12 @@ public class GameController : MonoBehaviour {
 					grid.SetChipObject(bonusChipObject, i, j);
 					break;
 				case E_ChipType.Block:
-					BlockChipObject blockChipObjekt = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Block]).GetComponent<BlockChipObject>();
-					blockChipObjekt.Initialize();
-					blockChipObjekt.transform.parent = chipContainer.transform;
-					blockChipObjekt.transform.localPosition = grid.GetCellLocalPosition(i, j);
+					BlockChipObject blockChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Block]).GetComponent<BlockChipObject>();
+					blockChipObject.Initialize();
+					blockChipObject.transform.parent = chipContainer.transform;
+					blockChipObject.transform.localPosition = grid.GetCellLocalPosition(i, j);
 
-					grid.SetChipObject(blockChipObjekt, i, j);
+					grid.SetChipObject(blockChipObject, i, j);
 					break;
 				case E_ChipType.Anchor:
 					AnchorChipObject anchorChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Anchor]).GetComponent<AnchorChipObject>();
@@ -295,12 +295,12 @@ public class GameController : MonoBehaviour {
 					grid.SetChipObject(fixedChipObject, i, j);
 					break;
 				case E_ChipType.Parasite:
-					ParasiteChipObject parasiteChipObjekt = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Parasite]).GetComponent<ParasiteChipObject>();
-					parasiteChipObjekt.Initialize();
-					parasiteChipObjekt.transform.parent = chipContainer.transform;
-					parasiteChipObjekt.transform.localPosition = grid.GetCellLocalPosition(i, j);
+					ParasiteChipObject parasiteChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Parasite]).GetComponent<ParasiteChipObject>();
+					parasiteChipObject.Initialize();
+					parasiteChipObject.transform.parent = chipContainer.transform;
+					parasiteChipObject.transform.localPosition = grid.GetCellLocalPosition(i, j);
 
-					grid.SetChipObject(parasiteChipObjekt, i, j);
+					grid.SetChipObject(parasiteChipObject, i, j);
 
 					isParasiteContains = true;
 					break;
@@ -310,9 +310,9 @@ public class GameController : MonoBehaviour {
 					batteryChipObject.transform.parent = chipContainer.transform;
 					batteryChipObject.transform.localPosition = grid.GetCellLocalPosition(i, j);
 					
-					BatteryChipBase BatteryChipBase = chipBase as BatteryChipBase;
-					batteryChipObject.Index = BatteryChipBase.index;
-					batteryChipObject.EnergyCount = BatteryChipBase.energyCount;
+					BatteryChipBase batteryChipBase = chipBase as BatteryChipBase;
+					batteryChipObject.Index = batteryChipBase.index;
+					batteryChipObject.EnergyCount = batteryChipBase.energyCount;
 
 					batteryChipObjects.Add(batteryChipObject);
 					grid.SetChipObject(batteryChipObject, i, j);
@@ -323,8 +323,8 @@ public class GameController : MonoBehaviour {
 					swirlChipObject.transform.parent = chipContainer.transform;
 					swirlChipObject.transform.localPosition = grid.GetCellLocalPosition(i, j);
 
-					SwirlChipBase SwirlChipBase = chipBase as SwirlChipBase;
-					swirlChipObject.WaitStep = SwirlChipBase.waitStep;
+					SwirlChipBase swirlChipBase = chipBase as SwirlChipBase;
+					swirlChipObject.WaitStep = swirlChipBase.waitStep;
 					
 					swirlChipObjects.Add(swirlChipObject);
 					grid.SetChipObject(swirlChipObject, i, j);
@@ -666,20 +666,20 @@ public class GameController : MonoBehaviour {
 				} else
 					position = grid.GetRespawnPosition(i);
 
-				LetterChipObject LetterChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Letter]).GetComponent<LetterChipObject>();
-				LetterChipObject.Initialize();
-				LetterChipObject.transform.parent = chipContainer.transform;
-				LetterChipObject.transform.localPosition = position;
-				LetterChipObject.TargetPosition = grid.GetCellLocalPosition(i, j);
-				LetterChipObject.ChipStatus = E_ChipStatus.Move;
-				LetterChipObject.SpeedFactor = speedFactor;
-				LetterChipObject.LetterId = Wordbook.Instance.RandomLetterId();
+				LetterChipObject letterChipObject = ObjectPool.Spawn(chipPrefabs[(int)E_ChipType.Letter]).GetComponent<LetterChipObject>();
+				letterChipObject.Initialize();
+				letterChipObject.transform.parent = chipContainer.transform;
+				letterChipObject.transform.localPosition = position;
+				letterChipObject.TargetPosition = grid.GetCellLocalPosition(i, j);
+				letterChipObject.ChipStatus = E_ChipStatus.Move;
+				letterChipObject.SpeedFactor = speedFactor;
+				letterChipObject.LetterId = Wordbook.Instance.RandomLetterId();
 
 				if (level.rule.LevelAddChipsType != E_LevelAddChipsType.None)
 					if (batteryChipObjects.Count > 0)
-						LetterChipObject.Energy = Random.value < 0.25f;
+						letterChipObject.Energy = Random.value < 0.25f;
 
-				grid.SetChipObject(LetterChipObject, i, j);
+				grid.SetChipObject(letterChipObject, i, j);
 				grid.RemoveBufferContains(i);
 			}
 		}
@@ -870,8 +870,8 @@ public class GameController : MonoBehaviour {
 		interfaceController.ShowCollectWord(findWord.Key, findWord.Key.Length * findWord.Key.Length);
 
 		for (int i = 0; i < findWord.Value.Count; i++) {
-			LetterChipObject LetterChipObjekt = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
-			LetterChipObjekt.SetFind();
+			LetterChipObject letterChipObject = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
+			letterChipObject.SetFind();
 		}
 	}
 
@@ -880,9 +880,9 @@ public class GameController : MonoBehaviour {
 			return;
 
 		for (int i = 0; i < findWord.Value.Count; i++) {
-			LetterChipObject LetterChipObjekt = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
-			if (LetterChipObjekt.ChipStatus == E_ChipStatus.Normal)
-				LetterChipObjekt.ChipStatus = E_ChipStatus.Normal;
+			LetterChipObject letterChipObject = grid.GetChipObject(findWord.Value[i]) as LetterChipObject;
+			if (letterChipObject.ChipStatus == E_ChipStatus.Normal)
+				letterChipObject.ChipStatus = E_ChipStatus.Normal;
 		}
 
 		findWord = new KeyValuePair<string, List<Pos2>>();
@@ -942,10 +942,10 @@ public class GameController : MonoBehaviour {
 
 			posTargetList = GetBonusTargets(bonusChipObject.BonusType, inputPos);
 		} else if (chipObject.ChipType == E_ChipType.Letter) {
-			LetterChipObject LetterChipObjekt = grid.GetChipObject(inputPos) as LetterChipObject;
-			LetterChipObjekt.ChipStatus = E_ChipStatus.Select;
+			LetterChipObject letterChipObject = grid.GetChipObject(inputPos) as LetterChipObject;
+			letterChipObject.ChipStatus = E_ChipStatus.Select;
 			posSelectedList.Add(inputPos);
-			currWord += Wordbook.Instance.Letters[LetterChipObjekt.LetterId];
+			currWord += Wordbook.Instance.Letters[letterChipObject.LetterId];
 			line.Add(grid.GetCellLocalPosition(inputPos));
 
 			VerificationWord();
@@ -1089,13 +1089,13 @@ public class GameController : MonoBehaviour {
 		}
 
 		for (int i = 0; i < posSelectedList.Count; i++) {
-			LetterChipObject LetterChipObjekt = grid.GetChipObject(posSelectedList[i]) as LetterChipObject;
-			LetterChipObjekt.ChipStatus = E_ChipStatus.Select;
+			LetterChipObject letterChipObject = grid.GetChipObject(posSelectedList[i]) as LetterChipObject;
+			letterChipObject.ChipStatus = E_ChipStatus.Select;
 
 			if (isWordContains || isSameLetters)
-				LetterChipObjekt.SetSituation(currWord.Length, true);
+				letterChipObject.SetSituation(currWord.Length, true);
 			else
-				LetterChipObjekt.SetSituation(currWord.Length, false);
+				letterChipObject.SetSituation(currWord.Length, false);
 		}
 
 		ClearTarget();
@@ -1130,14 +1130,14 @@ public class GameController : MonoBehaviour {
 	/// to hold a LetterChipObject.
 	/// </summary>
 	private int GetLetterLimit(List<Pos2> posList) {
-		int MIN_LIMIT = 3;
+		int letterLimit = 3;
 		for (int i = 0; i < posList.Count; i++) {
-			LetterChipObject LetterChipObjekt = grid.GetChipObject(posList[i]) as LetterChipObject;
-			if (LetterChipObjekt.LetterLimit > MIN_LIMIT)
-				MIN_LIMIT = LetterChipObjekt.LetterLimit;
+			LetterChipObject letterChipObject = grid.GetChipObject(posList[i]) as LetterChipObject;
+			if (letterChipObject.LetterLimit > letterLimit)
+				letterLimit = letterChipObject.LetterLimit;
 		}
 
-		return MIN_LIMIT;
+		return letterLimit;
 	}
 	
 	private List<Pos2> GetBonusTargets(E_BonusType bonusType, Pos2 pos) {
@@ -1688,22 +1688,22 @@ public class GameController : MonoBehaviour {
 		
 		switch (chipObject.ChipType) {
 		case E_ChipType.Letter:
-			LetterChipObject LetterChigpObject = chipObject as LetterChipObject;
+			LetterChipObject letterChipObject = chipObject as LetterChipObject;
 
 			if (absolute) {
-				LetterChigpObject.LockedDegree = 0;
-				LetterChigpObject.FreezeDegree = 0;
+				letterChipObject.LockedDegree = 0;
+				letterChipObject.FreezeDegree = 0;
 			} else {
-				if (LetterChigpObject.Flower) {
-					LetterChigpObject.Flower = false;
-					LetterChigpObject.PlayFlowerDelete();
+				if (letterChipObject.Flower) {
+					letterChipObject.Flower = false;
+					letterChipObject.PlayFlowerDelete();
 					yield return new WaitForSeconds(1f);
 					yield break;
 				}
 
-				if (LetterChigpObject.LockedDegree > 0) {
-					LetterChigpObject.LockedDegree--;
-					LetterChigpObject.PlayLockedDelete();
+				if (letterChipObject.LockedDegree > 0) {
+					letterChipObject.LockedDegree--;
+					letterChipObject.PlayLockedDelete();
 
 					if (DailyQuestManager.CurrDailyQuest != null) {
 						if (DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.RemoveLocked || DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.RemoveLockedBig)
@@ -1714,9 +1714,9 @@ public class GameController : MonoBehaviour {
 					yield break;
 				}
 
-				if (LetterChigpObject.FreezeDegree > 0) {
-					LetterChigpObject.FreezeDegree--;
-					LetterChigpObject.PlayFreezeDelete();
+				if (letterChipObject.FreezeDegree > 0) {
+					letterChipObject.FreezeDegree--;
+					letterChipObject.PlayFreezeDelete();
 
 					if (DailyQuestManager.CurrDailyQuest != null) {
 						if (DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.RemoveFreez || DailyQuestManager.CurrDailyQuest.Type == E_DailyQuestType.RemoveFreezBig)
@@ -1728,12 +1728,12 @@ public class GameController : MonoBehaviour {
 				}
 			}
 
-			if (LetterChigpObject.Energy) {
+			if (letterChipObject.Energy) {
 				for (int i = 0; i < batteryChipObjects.Count; i++) {
 					// Energy goes to the first battery under 4 charges, in index order.
 					if (batteryChipObjects[i].EnergyCount < 4) {
 						Pos2 batteryPos = grid.GetPos(batteryChipObjects[i]);
-						LetterChigpObject.Energy = false;
+						letterChipObject.Energy = false;
 						StartCoroutine(ShotEnergy(pos, batteryPos));
 						batteryChipObjects[i].EnergyCount++;
 
@@ -1743,7 +1743,7 @@ public class GameController : MonoBehaviour {
 				}
 			}
 			
-			letterRemovedList.Add(Wordbook.Instance.Letters[LetterChigpObject.LetterId]);
+			letterRemovedList.Add(Wordbook.Instance.Letters[letterChipObject.LetterId]);
 
 			break;
 		case E_ChipType.Bonus:
