@@ -22,7 +22,7 @@ public class BoostWindow : Window
 		// indexed by boost type as 0 to 3.
 		if (boostNames == null)
 		{
-			boostNames = new string[4] {
+			boostNames = new string[(int)E_BoostType.Count] {
 				Localization.Instance.Get("BOOST_SWAP_NAME"),
 				Localization.Instance.Get("BOOST_BREAK_NAME"),
 				Localization.Instance.Get("BOOST_REMOVE_NAME"),

@@ -128,7 +128,7 @@ public class DailyQuestManager : MonoBehaviour
                 // loop repeats until a quest's AvailableWithLevel is at or below the last open
                 // level. If no quest qualifies it never ends, but CollectWords at level 1 normally
                 // ensures one does.
-                CurrDailyQuest = GetDailyQuest((E_DailyQuestType)UnityEngine.Random.Range(0, 15));
+                CurrDailyQuest = GetDailyQuest((E_DailyQuestType)UnityEngine.Random.Range(0, (int)E_DailyQuestType.Count));
 
                 if (CurrDailyQuest != null && CurrDailyQuest.AvailableWithLevel <= level.index)
                 {

@@ -124,8 +124,8 @@ public class GameController : MonoBehaviour {
 		Level newLevel = level.Clone();
 
 		// Only the visible 7x7 area is saved; the buffer row 7 is not written.
-		for (int i = 0; i < 7; i++) {
-			for (int j = 0; j < 7; j++) {
+		for (int i = 0; i < Grid.CELL_COL; i++) {
+			for (int j = 0; j < Grid.CELL_ROW; j++) {
 				if (grid.GetChipObject(i, j) != null)
 					newLevel.chips[i, j] = grid.GetChipObject(i, j).ChipBase;
 				else
@@ -228,8 +228,8 @@ public class GameController : MonoBehaviour {
 			ObjectPool.Recycle(chip.gameObject);
 		}
 
-		for (int i = 0; i < 7; i++) {
-			for (int j = 0; j < 7; j++) {
+		for (int i = 0; i < Grid.CELL_COL; i++) {
+			for (int j = 0; j < Grid.CELL_ROW; j++) {
 				ChipBase chipBase = chips[i, j];
 				if (chipBase == null)
 					continue;
@@ -526,8 +526,8 @@ public class GameController : MonoBehaviour {
 		while (!isAllChipsStop) {
 			isAllChipsStop = true;
 
-			for (int i = 0; i < 7; i++) {
-				for (int j = 0; j < 8; j++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
+				for (int j = 0; j < Grid.CELL_ROW + 1; j++) {
 					ChipObject chipObject = grid.GetChipObject(i, j);
 					if (chipObject == null)
 						continue;
@@ -608,11 +608,11 @@ public class GameController : MonoBehaviour {
 
 	private void CalculateChipsPosition() {
 		// RowStep levels also settle row 7, the buffer row above the board.
-		int maxRow = 7;
+		int maxRow = Grid.CELL_ROW;
 		if (level.rule.LevelAddChipsType == E_LevelAddChipsType.RowStep)
 			maxRow += 1;
 
-		for (int i = 0; i < 7; i++) {
+		for (int i = 0; i < Grid.CELL_COL; i++) {
 			for (int j = 0; j < maxRow; j++) {
 				if (grid.GetChipObject(i, j) != null)
 					continue;
@@ -620,7 +620,7 @@ public class GameController : MonoBehaviour {
 				bool isBlocked = false;
 				// The first chip found above the gap falls into it; an immovable chip stops the
 				// column and stops refilling this cell.
-				for (int k = j; k < 8; k++) {
+				for (int k = j; k < Grid.CELL_ROW + 1; k++) {
 					ChipObject chipObject = grid.GetChipObject(i, k);
 					if (chipObject == null)
 						continue;
@@ -707,8 +707,8 @@ public class GameController : MonoBehaviour {
 		List<Pos2> posList = new List<Pos2>();
 
 		// Clears the rows from the top down: j=7 is the buffer row, so rows=2 clears rows 7 and 6.
-		for (int j = 7; j > 7 - rows; j--) {
-			for (int i = 0; i < 7; i++) {
+		for (int j = Grid.CELL_ROW; j > Grid.CELL_ROW - rows; j--) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
 				ChipObject chipObject = grid.GetChipObject(i, j);
 				if (chipObject != null && chipObject.CanRemoveBoost())
 					posList.Add(new Pos2(i, j));
@@ -782,8 +782,8 @@ public class GameController : MonoBehaviour {
 	private KeyValuePair<string, List<Pos2>> FindLongWord() {
 		findWords.Clear();
 
-		for (int i = 0; i < 7; i++) {
-			for (int j = 0; j < 7; j++) {
+		for (int i = 0; i < Grid.CELL_COL; i++) {
+			for (int j = 0; j < Grid.CELL_ROW; j++) {
 				FindLongNext(new List<Pos2>(), new Pos2(i, j), string.Empty);
 			}
 		}
@@ -978,8 +978,8 @@ public class GameController : MonoBehaviour {
 			StartCoroutine(InputEnd());
 			break;
 		case E_BoostType.Break:
-			for (int i = 0; i < 7; i++) {
-				for (int j = 0; j < 7; j++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
+				for (int j = 0; j < Grid.CELL_ROW; j++) {
 					chipObject = grid.GetChipObject(i, j);
 					if (chipObject != null && chipObject.CanBreakBoost()) {
 						chipObject.ChipStatus = E_ChipStatus.Target;
@@ -1231,7 +1231,7 @@ public class GameController : MonoBehaviour {
 		if (batteryChipObjects.Count > 0) {
 			List<Pos2> batteryRemovPositions = new List<Pos2>();
 			for (int i = 0; i < batteryChipObjects.Count; i++) {
-				if (batteryChipObjects[i].EnergyCount == 4 && batteryChipObjects[i].ChipStatus == E_ChipStatus.Normal) {
+				if (batteryChipObjects[i].EnergyCount == BatteryChipBase.ENERGY_COUNT_MAX && batteryChipObjects[i].ChipStatus == E_ChipStatus.Normal) {
 					batteryRemovPositions.Add(grid.GetPos(batteryChipObjects[i]));
 				}
 			}
@@ -1296,8 +1296,8 @@ public class GameController : MonoBehaviour {
 				ParasitesRemoveTask parasitesRemoveTask = level.task as ParasitesRemoveTask;
 				parasitesRemoveTask.parasiteCount = 0;
 
-				for (int i = 0; i < 7; i++) {
-					for (int j = 0; j < 7; j++) {
+				for (int i = 0; i < Grid.CELL_COL; i++) {
+					for (int j = 0; j < Grid.CELL_ROW; j++) {
 						ChipObject chipObj = grid.GetChipObject(i, j);
 						if (chipObj != null && chipObj.ChipType == E_ChipType.Parasite)
 							parasitesRemoveTask.parasiteCount++;
@@ -1358,7 +1358,7 @@ public class GameController : MonoBehaviour {
 		// On RowStep levels each normal word adds one chip per column, skipping columns whose
 		// row-6 chip cannot move.
 		if (level.rule.LevelAddChipsType == E_LevelAddChipsType.RowStep && !isBonusSelected && !isBoostSelected && !isSameLetters) {
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
 				ChipObject chipObject = grid.GetChipObject(i, 6);
 				if (chipObject != null) {
 					if (!chipObject.CanMove())
@@ -1394,10 +1394,10 @@ public class GameController : MonoBehaviour {
 
 			break;
 		case E_LevelRuleType.DeadLine:
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
 				// Row 7 sits above the visible 7x7 grid; any chip there means the stack has
 				// reached the deadline.
-				if (grid.GetChipObject(i, 7) != null) {
+				if (grid.GetChipObject(i, Grid.CELL_ROW) != null) {
 					if (this.interfaceController is GameInterface) {
 						DeleteLevel();
 						(this.interfaceController as GameInterface).ShowRowsWindow();
@@ -1431,9 +1431,9 @@ public class GameController : MonoBehaviour {
 		// none remain.
 		while (isBonusContains) {
 			isBonusContains = false;
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
 				bool isBonus = false;
-				for (int j = 0; j < 7; j++) {
+				for (int j = 0; j < Grid.CELL_ROW; j++) {
 					BonusChipObject bonusChipObject = grid.GetChipObject(i, j) as BonusChipObject;
 					if (bonusChipObject != null) {
 						isBonusContains = true;
@@ -1731,7 +1731,7 @@ public class GameController : MonoBehaviour {
 			if (letterChipObject.Energy) {
 				for (int i = 0; i < batteryChipObjects.Count; i++) {
 					// Energy goes to the first battery under 4 charges, in index order.
-					if (batteryChipObjects[i].EnergyCount < 4) {
+					if (batteryChipObjects[i].EnergyCount < BatteryChipBase.ENERGY_COUNT_MAX) {
 						Pos2 batteryPos = grid.GetPos(batteryChipObjects[i]);
 						letterChipObject.Energy = false;
 						StartCoroutine(ShotEnergy(pos, batteryPos));
@@ -1798,7 +1798,7 @@ public class GameController : MonoBehaviour {
 		bool isAnchor = true;
 		while (isAnchor) {
 			isAnchor = false;
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < Grid.CELL_COL; i++) {
 				ChipObject chipObject = grid.GetChipObject(i, 0);
 				if (chipObject != null && chipObject.ChipType == E_ChipType.Anchor) {
 					isAnchor = true;
@@ -1831,8 +1831,8 @@ public class GameController : MonoBehaviour {
 		bool isChildFound = false;
 
 		// Only the first parasite with a free neighbour spreads, one per turn.
-		for (int i = 0; i < 7 && !isChildFound; i++) {
-			for (int j = 0; j < 7 && !isChildFound; j++) {
+		for (int i = 0; i < Grid.CELL_COL && !isChildFound; i++) {
+			for (int j = 0; j < Grid.CELL_ROW && !isChildFound; j++) {
 				parentChipObject = grid.GetChipObject(i, j);
 				if (parentChipObject != null) {
 					if (parentChipObject.ChipType == E_ChipType.Parasite) {

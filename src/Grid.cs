@@ -32,8 +32,8 @@ public class Grid : MonoBehaviour
             {
                 // Cell centers: col 0 is at x=32, col 1 at 98 (64+32+2), and each further column
                 // adds 66. Rows are the same along y.
-                pos.x = (col + 1) * 64f - 32f + SEPARATOR * col;
-                pos.y = (row + 1) * 64f - 32f + SEPARATOR * row;
+                pos.x = (col + 1) * Cell.WIDTH - 32f + SEPARATOR * col;
+                pos.y = (row + 1) * Cell.HEIGHT - 32f + SEPARATOR * row;
                 pos.z = 0;
 
                 Cell cellObject = new GameObject("Cell " + col + "-" + row).AddComponent<Cell>();
@@ -44,7 +44,7 @@ public class Grid : MonoBehaviour
         }
         for (int col = 0; col < CELL_COL; col++)
         {
-            pos.x = (col + 1) * 64f - 32f + SEPARATOR * col;
+            pos.x = (col + 1) * Cell.WIDTH - 32f + SEPARATOR * col;
             // Spawn points sit above the board at y=600. The buffer row is at y=494 (7*66+32).
             pos.y = 600f;
             pos.z = 0;

@@ -87,11 +87,11 @@ public class Level
         level.task                      = task;
         // A fresh 7x7 array, so editing the clone's grid leaves this level's grid untouched. chips
         // must be non-null and at least 7x7 or the copy throws.
-        level.chips                     = new ChipBase[7, 7];
+        level.chips                     = new ChipBase[Grid.CELL_COL, Grid.CELL_ROW];
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < Grid.CELL_COL; i++)
         {
-            for (int j = 0; j < 7; j++)
+            for (int j = 0; j < Grid.CELL_ROW; j++)
             {
                 level.chips[i, j] = chips[i, j];
             }

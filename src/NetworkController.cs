@@ -355,7 +355,7 @@ public class NetworkController : MonoBehaviour
             hashtable.Add("isShowAds", false);
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)E_BoostType.Count; i++)
         {
             hashtable.Add((E_BoostType)i, Player.GetBoost((E_BoostType)i));
         }
@@ -834,7 +834,7 @@ public class NetworkController : MonoBehaviour
                 }
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)E_BoostType.Count; i++)
             {
                 E_BoostType boostType = (E_BoostType)i;
 

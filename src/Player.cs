@@ -294,8 +294,8 @@ public class Player
         AdsController.IsShowAds = true;
         Player.IsPurchasedStarterPack = false;
         Player.IsRateApp = false;
-        // Clears only the gift types with values 0 and 1.
-        for (int i = 0; i < 2; ++i)
+        // Clears every gift type.
+        for (int i = 0; i < (int)E_GiftType.Count; ++i)
         {
             Player.SetIsCollectGift((E_GiftType)i, false);
         }

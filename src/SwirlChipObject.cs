@@ -22,13 +22,13 @@ public class SwirlChipObject : ChipObject
             swirlChipBase.waitStep = value;
             // WaitStep is clamped to 1..5, and setting it also restarts the countdown. For
             // example, setting 9 stores 5 and sets CurrWaitStep to 5.
-            if (swirlChipBase.waitStep > 5)
+            if (swirlChipBase.waitStep > SwirlChipBase.WAIT_STEP_MAX)
             {
-                swirlChipBase.waitStep = 5;
+                swirlChipBase.waitStep = SwirlChipBase.WAIT_STEP_MAX;
             }
-            else if (swirlChipBase.waitStep < 1)
+            else if (swirlChipBase.waitStep < SwirlChipBase.WAIT_STEP_MIN)
             {
-                swirlChipBase.waitStep = 1;
+                swirlChipBase.waitStep = SwirlChipBase.WAIT_STEP_MIN;
             }
 
             CurrWaitStep = swirlChipBase.waitStep;

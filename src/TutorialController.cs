@@ -131,7 +131,7 @@ public class TutorialController : MonoBehaviour
                     // The 7 by 7 grid is indexed by row, then column. The word is placed down the
                     // middle column with its last letter moved one column left, so the swipe shown
                     // next has to bend at the end.
-                    gameController.FillGrid(new ChipBase[7, 7] {
+                    gameController.FillGrid(new ChipBase[Grid.CELL_COL, Grid.CELL_ROW] {
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new LetterChipBase() { letterId = Wordbook.Instance.GetLetterId(letters[0]) },   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new LetterChipBase() { letterId = Wordbook.Instance.GetLetterId(letters[1]) },   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase() },
@@ -154,7 +154,7 @@ public class TutorialController : MonoBehaviour
                     // The second word fills only three cells, indices 0 to 2, so it needs at least
                     // three characters.
                     letters = Localization.Instance.Get("LEVEL_1_WORD2").ToCharArray();
-                    gameController.FillGrid(new ChipBase[7, 7] {
+                    gameController.FillGrid(new ChipBase[Grid.CELL_COL, Grid.CELL_ROW] {
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new LetterChipBase() { letterId = Wordbook.Instance.GetLetterId(letters[0]) },   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase() },
@@ -188,7 +188,7 @@ public class TutorialController : MonoBehaviour
                     // and index 2 sits right of it, so this grid again needs at least five
                     // characters.
                     letters = Localization.Instance.Get("LEVEL_1_WORD").ToCharArray();
-                    gameController.FillGrid(new ChipBase[7, 7] {
+                    gameController.FillGrid(new ChipBase[Grid.CELL_COL, Grid.CELL_ROW] {
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase() },
                 { new FixedChipBase(),  new FixedChipBase(),   new FixedChipBase(),   new LetterChipBase() { letterId = Wordbook.Instance.GetLetterId(letters[0]) },   new FixedChipBase(),   new FixedChipBase(),  new FixedChipBase() },
@@ -266,10 +266,9 @@ public class TutorialController : MonoBehaviour
                 uiTutorialButton.Hide();
 
                 // One boost is granted before the button is pressed, so the scripted use never
-                // finds an empty stock. Boost index 0 here goes with BoostSwap. Levels 21, 22 and
-                // 26 pair indices 3, 2 and 1 with Find, Remove and Break in the same way.
+                // finds an empty stock.
                 Player.BoostSwap++;
-                gameInterface.OnClickBoostButton(0);
+                gameInterface.OnClickBoostButton((int)E_BoostType.Swap);
 
                 manWindow.Show(Localization.Instance.Get("LEVEL_5_2"), emotion: ManWindow.E_Emotion.Lessen, audioClip: BundleManager.Instance.GetAsset<AudioClip>("localization", "Level_5_2"), duration: 3f);
                 yield return manWindow.WaitForHidden();
@@ -391,7 +390,7 @@ public class TutorialController : MonoBehaviour
                 uiTutorialButton.Hide();
 
                 Player.BoostFind++;
-                gameInterface.OnClickBoostButton(3);
+                gameInterface.OnClickBoostButton((int)E_BoostType.Find);
 
                 manWindow.Show(Localization.Instance.Get("LEVEL_21_2"), emotion: ManWindow.E_Emotion.Lessen, audioClip: BundleManager.Instance.GetAsset<AudioClip>("localization", "Level_21_2"), duration: 3f);
                 yield return manWindow.WaitForHidden();
@@ -426,7 +425,7 @@ public class TutorialController : MonoBehaviour
                 uiTutorialButton.Hide();
 
                 Player.BoostRemove++;
-                gameInterface.OnClickBoostButton(2);
+                gameInterface.OnClickBoostButton((int)E_BoostType.Remove);
 
                 manWindow.Show(Localization.Instance.Get("LEVEL_22_2"), emotion: ManWindow.E_Emotion.Lessen, audioClip: BundleManager.Instance.GetAsset<AudioClip>("localization", "Level_22_2"), duration: 3f);
                 yield return manWindow.WaitForHidden();
@@ -503,7 +502,7 @@ public class TutorialController : MonoBehaviour
                 uiTutorialButton.Hide();
 
                 Player.BoostBreak++;
-                gameInterface.OnClickBoostButton(1);
+                gameInterface.OnClickBoostButton((int)E_BoostType.Break);
 
                 manWindow.Show(Localization.Instance.Get("LEVEL_26_2"), emotion: ManWindow.E_Emotion.Lessen, audioClip: BundleManager.Instance.GetAsset<AudioClip>("localization", "Level_26_2"), duration: 3f);
                 yield return manWindow.WaitForHidden();

@@ -21,9 +21,8 @@ public class UiBoostPanel : MonoBehaviour {
 	}
 
 	public void UpdateBoosts() {
-		// Assumes exactly four boost types, with values 0 to 3, and at least four entries in
-		// uiBoosts.
-		for(int i = 0; i < 4; i++) {
+		// Assumes at least one entry in uiBoosts per boost type.
+		for(int i = 0; i < (int)E_BoostType.Count; i++) {
 			uiBoosts[i].SetCount(Player.GetBoost((E_BoostType)i));
 		}
 	}
@@ -59,12 +58,12 @@ public class UiBoostPanel : MonoBehaviour {
 	public void ShowBoostAds() {
 		boostAdsGameObject.SetActive(true);
 
-		uiBoosts[3].gameObject.SetActive(false);
+		uiBoosts[(int)E_BoostType.Find].gameObject.SetActive(false);
 	}
 
 	public void HideBoostAds() {
 		boostAdsGameObject.SetActive(false);
 
-		uiBoosts[3].gameObject.SetActive(true);
+		uiBoosts[(int)E_BoostType.Find].gameObject.SetActive(true);
 	}
 }
