@@ -105,9 +105,7 @@ public class AdsController : SingletonMonoBehaviour<AdsController>
         // last view. For example, 10 views followed by 10 seconds of waiting allows more videos.
         if (AdsLimitCount >= ADS_LIMIT_MAX)
         {
-            TimeSpan subtract = DateTime.UtcNow.Subtract(LastAdsLimit);
-
-            if (subtract.TotalSeconds >= ADS_LIMIT_INTERVAL)
+            if (DateTime.UtcNow.Subtract(LastAdsLimit).TotalSeconds >= ADS_LIMIT_INTERVAL)
             {
                 AdsLimitCount = 0;
                 LastAdsLimit = DateTime.UtcNow;

@@ -716,15 +716,14 @@ public class GameInterface : InterfaceController
             MessageWindow messageWindow = WindowManager.Instance.GetWindow<MessageWindow>();
             messageWindow.onClickCancelButton += delegate { messageWindow.Hide(); };
             messageWindow.onClickOkButton += delegate {
-                Action<bool> action = delegate (bool result) {
+                SingletonMonoBehaviour<AdsController>.Instance.ShowVideo(delegate (bool result) {
                     if (result == true)
                     {
                         GameAnalytics.NewDesignEvent("showAds:boostFind:levelId_" + SingletonResources<LevelManager>.Instance.CurrLevelIndex);
                         gameController.UseBoostAds();
                         uiBoostPanel.HideBoostAds();
                     }
-                };
-                SingletonMonoBehaviour<AdsController>.Instance.ShowVideo(action);
+                });
                 messageWindow.Hide(false);
             };
             messageWindow.Show(Localization.Instance.Get("W_T_GET_BOOST_FIND"), Localization.Instance.Get("W_B_GET_BOOST_FIND"));

@@ -200,8 +200,7 @@ public class LevelManager : SingletonResources<LevelManager>
         if (worldIndex < 1 || worldIndex > GetWorldCount())
             return false;
 
-        Level temp = GetLevel(GetWorld(worldIndex).firstLevelIndex);
-        if (temp.IsOpen)
+        if (GetLevel(GetWorld(worldIndex).firstLevelIndex).IsOpen)
             return true;
 
         return false;

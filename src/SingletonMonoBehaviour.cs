@@ -15,8 +15,7 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour
         {
             if (SingletonMonoBehaviour<T>.instance == null)
             {
-                GameObject gameObject = new GameObject(typeof(T).Name);
-                SingletonMonoBehaviour<T>.instance = gameObject.AddComponent<T>();
+                SingletonMonoBehaviour<T>.instance = new GameObject(typeof(T).Name).AddComponent<T>();
             }
 
             return SingletonMonoBehaviour<T>.instance;

@@ -212,8 +212,7 @@ namespace AssetBundles
         public DownloadOperation DownloadAssetBundle(string assetBundleName)
         {
             DownloadOperation downloadOperation = new DownloadOperation();
-            string bundleName = assetBundleName;
-            bundleName = GetAssetBundleVariantName(assetBundleName);
+            string bundleName = GetAssetBundleVariantName(assetBundleName);
 
             StartCoroutine(DownloadAssetBundle(downloadOperation, bundleName));
 
