@@ -52,7 +52,7 @@ public static class Config
     /// <summary>
     /// One sound per star, in star order.
     /// </summary>
-    public static readonly string[] SOUND_STARTS = { "Sounds/Star_1", "Sounds/Star_2", "Sounds/Star_3" };
+    public static readonly string[] SOUND_STARS = { "Sounds/Star_1", "Sounds/Star_2", "Sounds/Star_3" };
 
     /// <summary>
     /// Letter tints: a selection that is no word, a word shorter than 5 letters, a word of 5 or

@@ -77,7 +77,7 @@ public class UiScore : MonoBehaviour {
 			}
 			else if(currScore >= scoreStars[0] && currScore < scoreStars[1]) {
 				if(!uiStars[0].IsOn) {
-					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARTS[0]);
+					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARS[0]);
 					uiStars[0].IsOn = true;
 				}
 
@@ -87,7 +87,7 @@ public class UiScore : MonoBehaviour {
 			}
 			else if(currScore >= scoreStars[1] && currScore < scoreStars[2]) {
 				if(!uiStars[1].IsOn) {
-					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARTS[1]);
+					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARS[1]);
 					uiStars[1].IsOn = true;
 				}
 
@@ -95,7 +95,7 @@ public class UiScore : MonoBehaviour {
 			}
 			else if(currScore >= scoreStars[2] && currScore < scoreMax) {
 				if(!uiStars[2].IsOn) {
-					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARTS[2]);
+					SingletonMonoBehaviour<AudioManager>.Instance.PlaySound(Config.SOUND_STARS[2]);
 					uiStars[2].IsOn = true;
 				}
 

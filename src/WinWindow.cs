@@ -95,7 +95,7 @@ public class WinWindow : Window
   }
 
   /// <summary>
-  /// The stars value must not exceed uiStars or SOUND_STARTS in length. There is one second of
+  /// The stars value must not exceed uiStars or SOUND_STARS in length. There is one second of
   /// delay, then 0.4 seconds per star.
   /// </summary>
   private IEnumerator Animation(int stars)
@@ -104,7 +104,7 @@ public class WinWindow : Window
 
     for(int i = 0; i < stars; i++)
     {
-      AudioManager.Instance.PlaySound(Config.SOUND_STARTS[i]);
+      AudioManager.Instance.PlaySound(Config.SOUND_STARS[i]);
       uiStars[i].IsOn = true;
       yield return new WaitForSeconds(0.4f);
     }
