@@ -25,8 +25,8 @@ namespace Host
 			["letterRussianSprites"] = 32, ["letterEnglishSprites"] = 26, ["letterLimitSprites"] = 3,
 			["freezeDegreeSprites"] = 4, ["lockedSprite"] = 4, ["layerSpriteRenderers"] = 5, ["layerGameObjects"] = 5,
 			["bonusSprites"] = 3, ["animatorControllers"] = 3, ["battarySprites"] = 5, ["gradients"] = 2,
-			["UiTask.sprites"] = 10, ["PrizeWindow.sprites"] = 11, ["boostSprites"] = 4, ["headerSprites"] = 5,
-			["LevelWindow.starImages"] = 3, ["RateWindow.starImages"] = 5, ["uiBoosts"] = 4, ["manGameObjects"] = 4,
+			["UiTask.sprites"] = 10, ["PrizeWindow.sprites"] = 11, ["boostSprites"] = (int)E_BoostType.Count, ["headerSprites"] = 5,
+			["LevelWindow.starImages"] = 3, ["RateWindow.starImages"] = 5, ["uiBoosts"] = (int)E_BoostType.Count, ["manGameObjects"] = 4,
 			["energyImages"] = 3, ["uiStars"] = 3, ["bgSprites"] = 1, ["uiLevelFriends"] = 3, ["starGameObjects"] = 3, ["chipPrefabs"] = (int)E_ChipType.Count,
 		};
 
@@ -249,14 +249,14 @@ namespace Host
 		static readonly MethodInfo AddGeneric = typeof(GameObject).GetMethods().First(m => m.Name == "AddComponent" && m.IsGenericMethod);
 		static readonly MethodInfo GetGeneric = typeof(GameObject).GetMethods().First(m => m.Name == "GetComponent" && m.IsGenericMethod && m.GetParameters().Length == 0);
 
-		public static Component GetC(GameObject go, Type type) => (Component)GetGeneric.MakeGenericMethod(type).Invoke(go, null);
+		public static Component GetComponentOfType(GameObject go, Type type) => (Component)GetGeneric.MakeGenericMethod(type).Invoke(go, null);
 
 		/// <summary>Returns the object's component of that type, adding it when missing.</summary>
 		public static Component Add(GameObject go, Type type)
 		{
 			if (type == typeof(Transform))
 				return go.transform;
-			var c = GetC(go, type);
+			var c = GetComponentOfType(go, type);
 			if (c != null)
 				return c;
 			try {
@@ -335,7 +335,7 @@ namespace Host
 							var parent = target is GameObject g ? g.transform : ((Component)target).transform;
 							b = (Button)Add(NewChild(parent, label).gameObject, typeof(Button));
 						}
-						var click = (Click)b.gameObject.AddComponent<Click>();
+						var click = b.gameObject.AddComponent<Click>();
 						click.Set(c, m.Name, arg, label);
 					}
 				}

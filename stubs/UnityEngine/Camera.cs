@@ -14,7 +14,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in Engine.LiveGameObjectsSnapshot())
+                foreach (GameObject go in Engine.AllGameObjectsSnapshot())
                 {
                     if (!go.m_Live || go.tag != "MainCamera") continue;
                     Camera c = go.GetComponent<Camera>();
@@ -119,7 +119,7 @@ namespace UnityEngine
         {
             Collider2D best = null;
             float bestZ = float.MaxValue;
-            foreach (GameObject go in Engine.LiveGameObjectsSnapshot())
+            foreach (GameObject go in Engine.AllGameObjectsSnapshot())
             {
                 if (!go.m_Live) continue;
                 foreach (Component c in go.m_Components)

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => objects.Add(go);
 
-        internal static GameObject[] LiveGameObjectsSnapshot() => objects.ToArray();
+        internal static GameObject[] AllGameObjectsSnapshot() => objects.ToArray();
 
         internal static Component CreateComponent(Type type, GameObject go)
         {

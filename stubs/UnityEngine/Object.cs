@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.LiveGameObjectsSnapshot())
+            foreach (GameObject go in Engine.AllGameObjectsSnapshot())
             {
                 if (!go.activeInHierarchy || go.IsTemplate) continue;
                 if (go is T self) return self;
@@ -240,7 +240,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            foreach (GameObject go in Engine.LiveGameObjectsSnapshot())
+            foreach (GameObject go in Engine.AllGameObjectsSnapshot())
                 if (go.name == name && !go.IsTemplate && go.activeInHierarchy) return go;
             return null;
         }

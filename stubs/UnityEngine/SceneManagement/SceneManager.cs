@@ -43,7 +43,7 @@ namespace UnityEngine
         internal static List<GameObject> Roots(SceneData scene)
         {
             var list = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveGameObjectsSnapshot())
+            foreach (GameObject go in Engine.AllGameObjectsSnapshot())
                 if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_Template && go.m_Scene == scene) list.Add(go);
             return list;
         }
