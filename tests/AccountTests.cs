@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: account, social and settings through the host against the server stand-in. Each test signs in
+/// Account, social and settings through the host against the server stand-in. Each test signs in
 /// with its own Facebook user (FB_USER), so accounts made by other tests do not meet it.
 /// </summary>
 public class AccountTests : IDisposable
@@ -63,7 +63,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void LogInFromTheMapGivesANewAccountFiftyCoinsAndKeepsItsProgress()
 	{
-		GameSession session = OnMap("acct8_login");
+		GameSession session = OnMap("acct_login");
 		int id = Player.Id;
 		Assert.Contains("OnClickLoginButton", session.Look());
 
@@ -78,7 +78,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void LogOutFromSettingsWipesAndRegistersANewGuestOnTheMap()
 	{
-		GameSession session = LoggedIn("acct8_logout");
+		GameSession session = LoggedIn("acct_logout");
 		int id = Player.Id;
 
 		session.Run("tap OnClickSettingsButton");
@@ -95,7 +95,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void MapStartSyncsProgressThatALogInOnAnotherDeviceRestores()
 	{
-		GameSession first = LoggedIn("acct8_sync", () => {
+		GameSession first = LoggedIn("acct_sync", () => {
 			LevelManager.Instance.GetLevel(2).Stars = 2;
 			LevelManager.Instance.GetLevel(2).BestScore = 345;
 			LevelManager.Instance.GetLevel(3).IsOpen = true;
@@ -105,7 +105,7 @@ public class AccountTests : IDisposable
 		Assert.True(LevelManager.Instance.GetLevel(2).IsSync);
 		Assert.True(Player.IsSync);
 
-		GameSession other = OnMap("acct8_sync");
+		GameSession other = OnMap("acct_sync");
 		Assert.NotEqual(id, Player.Id);
 		Assert.Contains("Account found", other.Run("tap OnClickLoginButton"));
 		other.Run("tap OnClickOkButton");
@@ -120,14 +120,14 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void FriendsShowOnTheMapAndInTheLevelWindowsBar()
 	{
-		LoggedIn("acct8_friend", () => {
+		LoggedIn("acct_friend", () => {
 			LevelManager.Instance.GetLevel(2).BestScore = 98765;
 			LevelManager.Instance.GetLevel(3).IsOpen = true;
 			LevelManager.Instance.GetLevel(4).IsOpen = true;
 		});
 		string friendName = Player.Name;
 
-		GameSession session = LoggedIn("acct8_friends");
+		GameSession session = LoggedIn("acct_friends");
 		Assert.Contains(" " + friendName + " at 4", session.Look());
 
 		string bar = session.Run("tap MapLevel 2");
@@ -138,8 +138,8 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void AnExpiredTokenAsksForANewSignInWhoseTokenTheServerTakesAgain()
 	{
-		LoggedIn("acct13_friend");
-		GameSession session = LoggedIn("acct13_expired");
+		LoggedIn("acct_expiry_friend");
+		GameSession session = LoggedIn("acct_expired");
 		string token = Player.AccessToken;
 		Environment.SetEnvironmentVariable("GAME_SERVER_TOKEN_LIFETIME", "3");
 		Thread.Sleep(3100);
@@ -157,7 +157,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void InvitingFromTheFriendsBarPaysTenCoinsPerFriendAndCountsForTheQuest()
 	{
-		GameSession session = LoggedIn("acct8_invite", () => DailyQuestManager.CurrDailyQuest = DailyQuestManager.GetDailyQuest(E_DailyQuestType.InviteFriends));
+		GameSession session = LoggedIn("acct_invite", () => DailyQuestManager.CurrDailyQuest = DailyQuestManager.GetDailyQuest(E_DailyQuestType.InviteFriends));
 		int coins = Player.Coins;
 		Environment.SetEnvironmentVariable("FB_INVITE_IDS", "f1,f2,f3");
 
@@ -170,9 +170,9 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void TheInviteFriendsWindowListsTheServersFriends()
 	{
-		LoggedIn("acct8_listed");
+		LoggedIn("acct_listed");
 		string friendName = Player.Name.ToUpper();
-		GameSession session = LoggedIn("acct8_lister");
+		GameSession session = LoggedIn("acct_lister");
 		Player.SocialType = E_SocialType.Vk;
 
 		session.Run("tap MapLevel 1");
@@ -182,7 +182,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void PromoCodesGiveWhatTheirTypeSays()
 	{
-		GameSession session = OnMap("acct8_promo");
+		GameSession session = OnMap("acct_promo");
 		session.Run("tap OnClickSettingsButton");
 		Func<string, string> use = code => session.Run("type promoInputField " + code, "tap OnClickPromoButton", "tap OnClickOkButton");
 
@@ -211,7 +211,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void UsedAndShortPromoCodesGiveNothing()
 	{
-		GameSession session = OnMap("acct8_badcode");
+		GameSession session = OnMap("acct_badcode");
 		session.Run("tap OnClickSettingsButton");
 		session.Run("type promoInputField COINS50", "tap OnClickPromoButton", "tap OnClickOkButton");
 
@@ -224,7 +224,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void SettingsTogglesAreKeptAndTheLinksAndVersionShow()
 	{
-		GameSession session = OnMap("acct8_settings");
+		GameSession session = OnMap("acct_settings");
 		string window = session.Run("tap OnClickSettingsButton");
 		Assert.Contains("ID " + Player.Id, window);
 
@@ -242,7 +242,7 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void GoingToTheBackgroundSchedulesNotificationsAndComingBackClearsThem()
 	{
-		GameSession session = OnMap("acct8_notify");
+		GameSession session = OnMap("acct_notify");
 
 		string paused = session.Run("pause");
 		Assert.Contains("notifications:", paused);

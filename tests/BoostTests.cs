@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The four boost buttons of the game screen (issue 5), through the host on levels where they are unlocked:
-/// 24 (Swap, Remove, Find; Break opens at 26), 27 and 30 (all four). Boards as in notes/LEVELS.md.
+/// The four boost buttons of the game screen, through the host on levels where they are unlocked:
+/// 24 (Swap, Remove, Find; Break opens at 26), 27 and 30 (all four).
 /// </summary>
 public class BoostTests
 {
@@ -26,8 +26,8 @@ public class BoostTests
 	static void SetLetters(params string[] rows)
 	{
 		var grid = Object.FindObjectOfType<Grid>();
-		for (int r = 0; r < 7; r++)
-			for (int c = 0; c < 7; c++)
+		for (int r = 0; r < Grid.CELL_ROW; r++)
+			for (int c = 0; c < Grid.CELL_COL; c++)
 				if (grid.GetChipObject(c, 6 - r) is LetterChipObject letter)
 					letter.LetterId = Wordbook.Instance.GetLetterId(rows[r][c]);
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Issue 7: shop and purchases, starter pack, hint, free coins, spinner, daily quest, ads, rate.</summary>
+/// <summary>Shop and purchases, starter pack, hint, free coins, spinner, daily quest, ads, rate.</summary>
 public class EconomyTests
 {
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the map screen and energy, through the host's MapScene and GameScene.</summary>
+/// <summary>The map screen and energy, through the host's MapScene and GameScene.</summary>
 public class MapTests
 {
 	static LevelManager Levels => SingletonResources<LevelManager>.Instance;

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Playing levels through the host's GameScene (issue 4).</summary>
+/// <summary>Playing levels through the host's GameScene.</summary>
 public class PlayTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -37,7 +37,7 @@ public class PlayTests
 		Assert.Contains("flew: '16'", result);
 		Assert.Contains("score 16 stars at 30/60/90 steps 1", result);
 		Assert.Equal("i", Letter(3, 3));
-		Assert.All(Enumerable.Range(0, 7), c => Assert.NotNull(At(c, 6)));
+		Assert.All(Enumerable.Range(0, Grid.CELL_COL), c => Assert.NotNull(At(c, 6)));
 	}
 
 	[Fact]
@@ -54,7 +54,7 @@ public class PlayTests
 		// Level 15 adds a row after each word, under the three letter rows.
 		s = Level(15);
 		s.Run("swipe 1,2 1,1 2,0");
-		Assert.Equal(new[] { 4, 2, 3, 4, 4, 4, 4 }, Enumerable.Range(0, 7).Select(c => Enumerable.Range(0, 7).Count(r => At(c, r) != null)));
+		Assert.Equal(new[] { 4, 2, 3, 4, 4, 4, 4 }, Enumerable.Range(0, Grid.CELL_COL).Select(c => Enumerable.Range(0, Grid.CELL_ROW).Count(r => At(c, r) != null)));
 	}
 
 	[Fact]
@@ -68,7 +68,7 @@ public class PlayTests
 		// The bomb hits 5 chips and the row bonus, which takes row 1: 6 + 6.
 		s.Run("touch 0,1");
 		Assert.Contains("score 37 stars at 40/80/120 steps 1", s.Look());
-		Assert.All(Enumerable.Range(0, 7), c => Assert.IsType<LetterChipObject>(At(c, 1)));
+		Assert.All(Enumerable.Range(0, Grid.CELL_COL), c => Assert.IsType<LetterChipObject>(At(c, 1)));
 	}
 
 	[Fact]
